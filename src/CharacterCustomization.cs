@@ -320,7 +320,7 @@ public class CharacterCustomization : MonoBehaviour
 
         // The camera only zooms when this range check passes. Otherwise the panels still open
         // without moving the camera.
-        if (activeCharacterIndex >= 0 && activeCharacterIndex < characterStand.Length - 1)
+        if (activeCharacterIndex >= 0 && activeCharacterIndex < characterStand.Length)
         {
             camController.ZoomIn(activeCharacterIndex);
         }
@@ -340,7 +340,7 @@ public class CharacterCustomization : MonoBehaviour
     {
         buttonClickSound.Play();
 
-        if (activeCharacterIndex >= 0 && activeCharacterIndex < characterStand.Length - 1)
+        if (activeCharacterIndex >= 0 && activeCharacterIndex < characterStand.Length)
         {
             camController.ZoomIn(activeCharacterIndex);
         }
@@ -358,7 +358,7 @@ public class CharacterCustomization : MonoBehaviour
     {
         buttonClickSound.Play();
 
-        if (activeCharacterIndex >= 0 && activeCharacterIndex < characterStand.Length - 1)
+        if (activeCharacterIndex >= 0 && activeCharacterIndex < characterStand.Length)
         {
             camController.ZoomIn(activeCharacterIndex);
         }
@@ -378,7 +378,7 @@ public class CharacterCustomization : MonoBehaviour
         CloseAllEditPanels();
 
         // Eyes use the face locator. Rotation is reset so the face looks at the camera.
-        if (activeCharacterIndex >= 0 && activeCharacterIndex < characterStand.Length - 1)
+        if (activeCharacterIndex >= 0 && activeCharacterIndex < characterStand.Length)
         {
             if (eyeToggle.isOn)
             {
@@ -393,15 +393,15 @@ public class CharacterCustomization : MonoBehaviour
                 return;
             }
         }
-        // When the range check fails, this line still runs and the eye panel opens regardless of
-        // the toggle.
+        // Reached with the eye toggle on, or with no character selected, where the toggle is not
+        // checked.
         eyeColorPanel.SetActive(true);
     }
 
     public void GUI_EditGlasses()
     {
         buttonClickSound.Play();
-        if (activeCharacterIndex >= 0 && activeCharacterIndex < characterStand.Length - 1)
+        if (activeCharacterIndex >= 0 && activeCharacterIndex < characterStand.Length)
         {
             camController.ZoomIn(activeCharacterIndex);
         }
@@ -418,7 +418,7 @@ public class CharacterCustomization : MonoBehaviour
     {
         buttonClickSound.Play();
 
-        if (activeCharacterIndex >= 0 && activeCharacterIndex < characterStand.Length - 1)
+        if (activeCharacterIndex >= 0 && activeCharacterIndex < characterStand.Length)
         {
             camController.ZoomIn(activeCharacterIndex);
         }

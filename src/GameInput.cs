@@ -16,6 +16,11 @@ public abstract class GameInput : MonoBehaviour
 	{
 		doUpdate();
 	}
+
+	void OnGUI ()
+	{
+		doOnGui();
+	}
 	
 	public abstract void reset();
 

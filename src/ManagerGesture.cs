@@ -331,7 +331,7 @@ public class ManagerGesture : MonoBehaviour
             if (manager.m_Mode == ManagerGesture.GestureMode.MODE_NETWORK)
             {
                 // In network mode only state 1 is used, and it plays sounds for the local team.
-                actionState1.Update(ManagerGame.instance.LocalTeam == PlayerTeam.TEAM_A ? PlayerTeam.TEAM_A : PlayerTeam.TEAM_B, this, auto);
+                actionState1.Update((PlayerTeam)ManagerGame.instance.LocalTeam == PlayerTeam.TEAM_A ? PlayerTeam.TEAM_A : PlayerTeam.TEAM_B, this, auto);
             }
             else
             {

@@ -88,7 +88,7 @@ public class MenuCursor : MonoBehaviour
 
 	public bool GetClick() { return click >= 1; }
 
-	void OnGUIAndroid()
+	void OnGUI()
 	{
 		if (!ActiveInScene) 
 		{

@@ -1,0 +1,21 @@
+// Stands in for UnityEngine.Debug: messages go to the console (warnings and errors with a prefix);
+// DrawLine draws nothing.
+using System;
+
+namespace UnityEngine
+{
+	public static class Debug
+	{
+		public static void Log(object message) { Console.WriteLine(message); }
+
+		public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
+
+		public static void LogError(object message) { Console.WriteLine("Error: " + message); }
+
+		public static void DrawLine(Vector3 start, Vector3 end) { }
+
+		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
+
+		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
+	}
+}

@@ -1,0 +1,112 @@
+// Stands in for UnityEngine.PlayerPrefs: int/float/string values by key, kept in a text file
+// (PlayerPrefs.filePath, host-settable) that is read on first use and written by Save().
+// File lines: `<i|f|s>\t<key>\t<value>` with \\, \t and \n escaped.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Text;
+
+namespace UnityEngine
+{
+	public static class PlayerPrefs
+	{
+		/// <summary>Host helper: where the values are kept.</summary>
+		public static string filePath = Path.Combine(AppContext.BaseDirectory, "PlayerPrefs.txt");
+
+		static Dictionary<string, object> s_Values;
+		static string s_LoadedFrom;
+
+		static Dictionary<string, object> Values
+		{
+			get
+			{
+				if (s_Values == null || s_LoadedFrom != filePath) Load();
+				return s_Values;
+			}
+		}
+
+		static void Load()
+		{
+			s_Values = new Dictionary<string, object>();
+			s_LoadedFrom = filePath;
+			if (!File.Exists(filePath)) return;
+			foreach (string line in File.ReadAllLines(filePath))
+			{
+				string[] parts = line.Split('\t');
+				if (parts.Length != 3) continue;
+				string key = Unescape(parts[1]);
+				string text = Unescape(parts[2]);
+				switch (parts[0])
+				{
+					case "i": int i; if (int.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out i)) s_Values[key] = i; break;
+					case "f": float f; if (float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out f)) s_Values[key] = f; break;
+					case "s": s_Values[key] = text; break;
+				}
+			}
+		}
+
+		public static void Save()
+		{
+			StringBuilder sb = new StringBuilder();
+			foreach (KeyValuePair<string, object> kv in Values)
+			{
+				string type = kv.Value is int ? "i" : (kv.Value is float ? "f" : "s");
+				string text = kv.Value is float fl ? fl.ToString("R", CultureInfo.InvariantCulture) : Convert.ToString(kv.Value, CultureInfo.InvariantCulture);
+				sb.Append(type).Append('\t').Append(Escape(kv.Key)).Append('\t').Append(Escape(text)).Append('\n');
+			}
+			string dir = Path.GetDirectoryName(filePath);
+			if (!string.IsNullOrEmpty(dir)) Directory.CreateDirectory(dir);
+			File.WriteAllText(filePath, sb.ToString());
+		}
+
+		static string Escape(string s) { return s.Replace("\\", "\\\\").Replace("\t", "\\t").Replace("\n", "\\n").Replace("\r", "\\r"); }
+
+		static string Unescape(string s)
+		{
+			StringBuilder sb = new StringBuilder(s.Length);
+			for (int i = 0; i < s.Length; i++)
+			{
+				char c = s[i];
+				if (c == '\\' && i + 1 < s.Length)
+				{
+					char n = s[++i];
+					sb.Append(n == 't' ? '\t' : n == 'n' ? '\n' : n == 'r' ? '\r' : n);
+				}
+				else sb.Append(c);
+			}
+			return sb.ToString();
+		}
+
+		public static bool HasKey(string key) { return Values.ContainsKey(key); }
+
+		public static void DeleteKey(string key) { Values.Remove(key); }
+
+		/// <summary>Forgets every value (the file changes on the next Save).</summary>
+		public static void DeleteAll() { Values.Clear(); }
+
+		public static void SetInt(string key, int value) { Values[key] = value; }
+
+		public static void SetFloat(string key, float value) { Values[key] = value; }
+
+		public static void SetString(string key, string value) { Values[key] = value ?? ""; }
+
+		public static int GetInt(string key, int defaultValue = 0)
+		{
+			object v;
+			return Values.TryGetValue(key, out v) && v is int i ? i : defaultValue;
+		}
+
+		public static float GetFloat(string key, float defaultValue = 0f)
+		{
+			object v;
+			return Values.TryGetValue(key, out v) && v is float f ? f : defaultValue;
+		}
+
+		public static string GetString(string key, string defaultValue = "")
+		{
+			object v;
+			return Values.TryGetValue(key, out v) && v is string s ? s : defaultValue;
+		}
+	}
+}

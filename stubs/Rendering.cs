@@ -1,0 +1,211 @@
+// Stands in for the engine's rendering types (UnityEngine.Camera, Renderer, MeshRenderer, SkinnedMeshRenderer,
+// Material, Texture, Texture2D, Sprite, Light). Nothing is drawn; they keep the state the game reads back.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public class Camera : Behaviour
+	{
+		public float fieldOfView = 60f;
+
+		/// <summary>The first active, enabled camera whose GameObject is tagged "MainCamera".</summary>
+		public static Camera main
+		{
+			get
+			{
+				foreach (GameObject go in GameObject.FindGameObjectsWithTag("MainCamera"))
+				{
+					if (go == null || !go.activeInHierarchy)
+						continue;
+					foreach (Camera cam in go.GetComponents<Camera>())
+					{
+						if (cam != null && cam.enabled)
+							return cam;
+					}
+				}
+				return null;
+			}
+		}
+	}
+
+	public class Renderer : Component
+	{
+		public bool enabled = true;
+
+		[SerializeField] Material[] m_Materials = new Material[] { new Material { name = "Default-Material" } };
+		// The renderer whose own instances m_Materials holds (not serialized: a copy made by Instantiate
+		// shares the original's materials until its first read of `materials` makes its own).
+		Renderer m_InstancedBy;
+
+		Material[] Slots
+		{
+			get { return m_Materials ?? (m_Materials = new Material[0]); }
+		}
+
+		static Material Instance(Material m)
+		{
+			if (m == null)
+				return null;
+			Material copy = new Material(m);
+			string name = copy.name ?? "";
+			if (!name.EndsWith(" (Instance)"))
+				copy.name = name + " (Instance)";
+			return copy;
+		}
+
+		/// <summary>This renderer's own material instances; the first read replaces the shared ones by copies.</summary>
+		public Material[] materials
+		{
+			get
+			{
+				if (m_InstancedBy != this)
+				{
+					Material[] shared = Slots;
+					Material[] own = new Material[shared.Length];
+					for (int i = 0; i < shared.Length; i++)
+						own[i] = Instance(shared[i]);
+					m_Materials = own;
+					m_InstancedBy = this;
+				}
+				return (Material[])m_Materials.Clone();
+			}
+			set
+			{
+				Material[] own = new Material[value == null ? 0 : value.Length];
+				for (int i = 0; i < own.Length; i++)
+					own[i] = Instance(value[i]);
+				m_Materials = own;
+				m_InstancedBy = this;
+			}
+		}
+
+		public Material material
+		{
+			get
+			{
+				Material[] all = materials;
+				return all.Length > 0 ? all[0] : null;
+			}
+			set
+			{
+				Material[] all = materials;
+				if (all.Length == 0)
+					all = new Material[1];
+				all[0] = value;
+				materials = all;
+			}
+		}
+
+		public Material[] sharedMaterials
+		{
+			get { return (Material[])Slots.Clone(); }
+			set
+			{
+				m_Materials = value == null ? new Material[0] : (Material[])value.Clone();
+				m_InstancedBy = null;
+			}
+		}
+
+		public Material sharedMaterial
+		{
+			get { return Slots.Length > 0 ? Slots[0] : null; }
+			set
+			{
+				Material[] all = Slots.Length > 0 ? (Material[])Slots.Clone() : new Material[1];
+				all[0] = value;
+				sharedMaterials = all;
+			}
+		}
+	}
+
+	public class MeshRenderer : Renderer
+	{
+	}
+
+	public class SkinnedMeshRenderer : Renderer
+	{
+	}
+
+	public class Material : Object
+	{
+		readonly Dictionary<string, Texture> m_Textures = new Dictionary<string, Texture>();
+		readonly Dictionary<string, Color> m_Colors = new Dictionary<string, Color>();
+		readonly Dictionary<string, Vector2> m_Offsets = new Dictionary<string, Vector2>();
+
+		public Material()
+		{
+		}
+
+		public Material(Material source)
+		{
+			name = source.name;
+			foreach (KeyValuePair<string, Texture> p in source.m_Textures)
+				m_Textures[p.Key] = p.Value;
+			foreach (KeyValuePair<string, Color> p in source.m_Colors)
+				m_Colors[p.Key] = p.Value;
+			foreach (KeyValuePair<string, Vector2> p in source.m_Offsets)
+				m_Offsets[p.Key] = p.Value;
+		}
+
+		public Color color
+		{
+			get { return GetColor("_Color"); }
+			set { SetColor("_Color", value); }
+		}
+
+		public Texture mainTexture
+		{
+			get { return GetTexture("_MainTex"); }
+			set { SetTexture("_MainTex", value); }
+		}
+
+		public void SetTexture(string propertyName, Texture texture)
+		{
+			m_Textures[propertyName] = texture;
+		}
+
+		public Texture GetTexture(string propertyName)
+		{
+			Texture t;
+			return m_Textures.TryGetValue(propertyName, out t) ? t : null;
+		}
+
+		public void SetColor(string propertyName, Color color)
+		{
+			m_Colors[propertyName] = color;
+		}
+
+		public Color GetColor(string propertyName)
+		{
+			Color c;
+			return m_Colors.TryGetValue(propertyName, out c) ? c : Color.white;
+		}
+
+		public void SetTextureOffset(string propertyName, Vector2 offset)
+		{
+			m_Offsets[propertyName] = offset;
+		}
+
+		public Vector2 GetTextureOffset(string propertyName)
+		{
+			Vector2 v;
+			return m_Offsets.TryGetValue(propertyName, out v) ? v : Vector2.zero;
+		}
+	}
+
+	public class Texture : Object
+	{
+	}
+
+	public class Texture2D : Texture
+	{
+	}
+
+	public class Sprite : Object
+	{
+	}
+
+	public class Light : Behaviour
+	{
+	}
+}

@@ -1,0 +1,90 @@
+// Stands in for UnityEngine.Resources and UnityEngine.TextAsset. Prefabs are registered by the host
+// (RegisterPrefab); text assets are read from Resources/<path>.txt next to the binaries; art that the
+// stand-in does not have (textures, sprites, materials, audio clips) loads as a blank placeholder named
+// after the path's last part.
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace UnityEngine
+{
+	public class TextAsset : Object
+	{
+		readonly string m_Text;
+
+		public TextAsset() : this("") { }
+
+		public TextAsset(string text) { m_Text = text ?? ""; }
+
+		public string text { get { return m_Text; } }
+
+		public override string ToString() { return m_Text; }
+	}
+
+	public static class Resources
+	{
+		static readonly Dictionary<string, GameObject> s_Prefabs = new Dictionary<string, GameObject>();
+		static readonly Dictionary<string, Object> s_Loaded = new Dictionary<string, Object>();
+
+		/// <summary>
+		/// Host helper: Load(path) returns a prefab asset (outside the world); Instantiate of it runs
+		/// `build` inside Engine.Build and returns the new root.
+		/// </summary>
+		public static void RegisterPrefab(string path, Func<GameObject> build)
+		{
+			int slash = path.LastIndexOf('/');
+			s_Prefabs[path] = GameObject.CreatePrefab(slash < 0 ? path : path.Substring(slash + 1), build);
+		}
+
+		public static Object Load(string path) { return Load(path, typeof(Object)); }
+
+		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
+
+		public static Object Load(string path, Type systemTypeInstance)
+		{
+			if (path == null) return null;
+			Type type = systemTypeInstance ?? typeof(Object);
+			GameObject prefab;
+			if (s_Prefabs.TryGetValue(path, out prefab))
+			{
+				if (type.IsAssignableFrom(typeof(GameObject))) return prefab;
+			}
+			if (type == typeof(Object) || type == typeof(TextAsset))
+			{
+				string file = Path.Combine(AppContext.BaseDirectory, "Resources", path + ".txt");
+				if (File.Exists(file)) return Cached(path, typeof(TextAsset), () => new TextAsset(File.ReadAllText(file)));
+				if (type == typeof(TextAsset)) return null;
+			}
+			// An untyped load of art the stand-in lacks: a texture when the path says so, else nothing (a missing prefab).
+			if (type == typeof(Object)) type = prefab == null && path.IndexOf("texture", StringComparison.OrdinalIgnoreCase) >= 0 ? FindType("UnityEngine.Texture2D") : null;
+			if (type == null || typeof(GameObject).IsAssignableFrom(type) || typeof(Component).IsAssignableFrom(type)) return null;
+			if (type.IsAbstract || type.GetConstructor(Type.EmptyTypes) == null)
+			{
+				if (!type.IsAssignableFrom(FindType("UnityEngine.Texture2D") ?? typeof(void))) return null;
+				type = FindType("UnityEngine.Texture2D");
+			}
+			Type placeholderType = type;
+			return Cached(path, type, () =>
+			{
+				Object o = (Object)Activator.CreateInstance(placeholderType);
+				int slash = path.LastIndexOf('/');
+				o.name = slash < 0 ? path : path.Substring(slash + 1);
+				return o;
+			});
+		}
+
+		static Object Cached(string path, Type type, Func<Object> make)
+		{
+			string key = type.FullName + ":" + path;
+			Object o;
+			if (!s_Loaded.TryGetValue(key, out o) || o == null)
+			{
+				o = make();
+				s_Loaded[key] = o;
+			}
+			return o;
+		}
+
+		static Type FindType(string fullName) { return typeof(Resources).Assembly.GetType(fullName); }
+	}
+}

@@ -1,0 +1,112 @@
+// Stands in for the engine's UI graphics (UnityEngine.UI.Graphic, MaskableGraphic, Text, Image). Text is the
+// player's screen here: it prints "[<object name>] <text>" to the console when it changes while shown.
+using System;
+
+namespace UnityEngine.UI
+{
+	public class Graphic : MonoBehaviour
+	{
+		[SerializeField] Color m_Color = Color.white;
+
+		// CrossFadeAlpha tween of color.a.
+		bool m_Fading;
+		float m_FadeFrom;
+		float m_FadeTo;
+		float m_FadeDuration;
+		float m_FadeElapsed;
+		bool m_FadeIgnoreTimeScale;
+
+		public virtual Color color
+		{
+			get { return m_Color; }
+			set { m_Color = value; }
+		}
+
+		/// <summary>Moves color.a to alpha over duration seconds (at once when duration &lt;= 0).</summary>
+		public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale)
+		{
+			if (duration <= 0f)
+			{
+				m_Fading = false;
+				SetAlpha(alpha);
+				return;
+			}
+			m_Fading = true;
+			m_FadeFrom = m_Color.a;
+			m_FadeTo = alpha;
+			m_FadeDuration = duration;
+			m_FadeElapsed = 0f;
+			m_FadeIgnoreTimeScale = ignoreTimeScale;
+		}
+
+		void SetAlpha(float alpha)
+		{
+			Color c = color;
+			c.a = alpha;
+			color = c;
+		}
+
+		void Update()
+		{
+			if (!m_Fading)
+				return;
+			m_FadeElapsed += m_FadeIgnoreTimeScale ? Engine.frameTime : Time.deltaTime;
+			float t = Math.Min(m_FadeElapsed / m_FadeDuration, 1f);
+			SetAlpha(m_FadeFrom + (m_FadeTo - m_FadeFrom) * t);
+			if (t >= 1f)
+				m_Fading = false;
+		}
+	}
+
+	public class MaskableGraphic : Graphic
+	{
+	}
+
+	public class Text : MaskableGraphic
+	{
+		[SerializeField] string m_Text = "";
+		// What this Text last put on the console ("" when it last showed nothing).
+		string m_Printed = "";
+
+		public string text
+		{
+			get { return m_Text; }
+			set
+			{
+				string v = value ?? "";
+				if (v == m_Text)
+					return;
+				m_Text = v;
+				if (gameObject != null && gameObject.activeInHierarchy)
+					Show();
+			}
+		}
+
+		void Show()
+		{
+			m_Printed = m_Text;
+			if (m_Text.Length > 0)
+				Console.WriteLine("[" + gameObject.name + "] " + m_Text);
+		}
+
+		public override void EngineActiveChanged(bool active)
+		{
+			base.EngineActiveChanged(active);
+			if (active && m_Text.Length > 0 && m_Text != m_Printed)
+				Show();
+		}
+	}
+
+	public class Image : MaskableGraphic
+	{
+		public Sprite sprite;
+
+		[SerializeField] float m_FillAmount = 1f;
+
+		public float fillAmount
+		{
+			get { return m_FillAmount; }
+			set { m_FillAmount = Math.Clamp(value, 0f, 1f); }
+		}
+	}
+}
