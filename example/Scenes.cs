@@ -149,7 +149,7 @@ public static class Scenes
 			prompts.buttonUnderhand[type] = PromptButton("Bump", canvas, "BUMP! press A");
 			prompts.buttonOverhand[type] = PromptButton("Set", canvas, "SET! press W");
 			prompts.buttonBlock[type] = PromptButton("Block", canvas, "BLOCK! press S");
-			prompts.buttonServe[type] = PromptButton("Serve", canvas, "SERVE! hold Space, let go in the middle of the bar (e.g. Space 40)");
+			prompts.buttonServe[type] = PromptButton("Serve", canvas, "SERVE! hold Space, let go in the middle of the bar: Space 32");
 			prompts.panelAttack[type] = AttackPanel("Spike", canvas, type, "SPIKE! press D");
 			prompts.panelSuperAttack[type] = AttackPanel("SuperSpike", canvas, type, "SUPER SPIKE! press F");
 			GameObject slider = Panel("ServeSlider", canvas, false);
@@ -188,6 +188,9 @@ public static class Scenes
 		// ---- court: lights, referee, ball and shadow
 		Tagged("LightSideA", "LightSideA").AddComponent<Light>();
 		Tagged("LightSideB", "LightSideB").AddComponent<Light>();
+		GameObject sea = new GameObject("Sea");	// the sea behind the court, its texture drifting
+		sea.AddComponent<MeshRenderer>();
+		sea.AddComponent<ScrollingUVs>().uvAnimationRate = new Vector2(0.02f, 0.01f);
 
 		GameObject referee = Tagged("Referee", "Referee");
 		referee.transform.position = new Vector3(0f, 2.5f, -5.5f);
@@ -341,6 +344,7 @@ public static class Scenes
 		Label("RateMeText", rateMe.panel, "Enjoying the game? Rate it in the store (Rate / NoThanks).");
 		Btn("Rate", rateMe.panel, rateMe.Rate);
 		Btn("NoThanks", rateMe.panel, rateMe.Decline);
+		rateMe.showCount = 1;	// asks on every launch without an ad until the player rates or declines
 		rateMe.rateUrlFree = "market://details?id=example.free";
 		rateMe.rateUrlPaid = "market://details?id=example.paid";
 

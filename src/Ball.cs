@@ -32,6 +32,8 @@ public class Ball : MonoBehaviour
     // Speed along the flight (units per second at ballSpeed 1) and arc height, by BallHitMode.
     public float[] hitSpeed = new float[] { 10f, 5f, 4.5f, 14f, 20f, 6f };
     public float[] hitArc = new float[] { 2.5f, 3.5f, 2.0f, 0.2f, 0.0f, 0.5f };
+    // shortest flight (seconds at ballSpeed 1): bumps and sets are high and slow even when short
+    public float[] hitMinTime = new float[] { 0f, 1.0f, 0.9f, 0f, 0f, 0.4f };
 
     protected bool inGame = false;
     protected bool flying = false;
@@ -139,7 +141,7 @@ public class Ball : MonoBehaviour
     {
         float speed = hitSpeed[(int)_mode] * ballSpeed;
         float duration = Vector3.Distance(_start, _end) / speed;
-        return Mathf.Max(duration, 0.05f);
+        return Mathf.Max(Mathf.Max(duration, hitMinTime[(int)_mode] / ballSpeed), 0.05f);
     }
 
     protected void StartFlight(PlayerAI _player, BallHitMode _mode, Vector3 _target)
@@ -211,7 +213,8 @@ public class Ball : MonoBehaviour
         hasNextLeg = true;
         nextLegEnd = _vLowTarget;
         nextLegArc = 0f;
-        nextLegDuration = LegDuration(_vHighTarget, _vLowTarget, _hitMode);
+        // a free fall from the high point
+        nextLegDuration = Mathf.Max(Mathf.Sqrt(2f * Mathf.Max(_vHighTarget.y - _vLowTarget.y, 0f) / 9.81f) / ballSpeed, 0.05f);
 
         targetPosition = _vLowTarget;
         hitTime = legDuration + nextLegDuration;

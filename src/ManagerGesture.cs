@@ -764,7 +764,7 @@ public class ManagerGesture : MonoBehaviour
                 case 0:
                     // Two-tap layout: the panel holds two child buttons, and both must be tapped
                     // within the double-tap limit.
-                    buttons = panel.GetComponentsInChildren<Button>();
+                    buttons = panel.GetComponentsInChildren<Button>(true);
                     // Bring up the button and build button model
                     if (!panel.activeSelf)
                     {
@@ -874,7 +874,7 @@ public class ManagerGesture : MonoBehaviour
                 switch (settings_controlType)
                 {
                     case 0:
-                        buttons = panel.GetComponentsInChildren<Button>();
+                        buttons = panel.GetComponentsInChildren<Button>(true);
 
                         buttons[0].onClick.RemoveAllListeners();
                         buttons[1].onClick.RemoveAllListeners();

@@ -50,6 +50,10 @@ public class TeamAI
     public const float ATTACK_X = 1.2f;
     public const float BLOCK_X = 0.6f;
 
+    // a prompt is shown only once the result of the team's last one has gone (ManagerGesture shows it
+    // for 0.3 s), so each touch is a new turn for the prompts
+    public const float PROMPT_GAP = 0.35f;
+
     // serve
     protected int serverIndex = 1;
     protected bool servedLastPoint = false;
@@ -68,6 +72,11 @@ public class TeamAI
     protected Ball.BallHitMode incomingMode = Ball.BallHitMode.SERVE;
     protected PlayerAI blocker = null;      // at the net for the other team's spike
     protected bool blockPending = false;
+
+    // gesture teams: the prompts waiting to be shown, and for whom
+    protected List<ManagerGesture.GestureActions> promptGestures = new List<ManagerGesture.GestureActions>();
+    protected List<PlayerAI> promptPlayers = new List<PlayerAI>();
+    protected float promptWait = 0f;
 
     public void SetState(TeamState _state)
     {
@@ -162,6 +171,11 @@ public class TeamAI
             game.managerGesture.UpdateGestures();
         }
 
+        if (promptWait > 0f)
+        {
+            promptWait -= Time.deltaTime;
+        }
+
         switch (stateCurrent)
         {
             case TeamState.SERVE_READY:
@@ -185,6 +199,8 @@ public class TeamAI
                 UpdateRally();
                 break;
         }
+
+        EnablePrompt();
     }
 
     public void DrawDebug()
@@ -223,7 +239,7 @@ public class TeamAI
             }
             serveSuccess = gesture.GetSuccess(server);
             serveType = (serveSuccess && ManagerGesture.perfectServe) ? 1 : 0;
-            game.managerGesture.DeactivateAll(teamId);
+            PromptDone();
         }
         else
         {
@@ -413,10 +429,7 @@ public class TeamAI
         receiver.positionTarget = new Vector3(wall.x, 0f, wall.z);
         receiver.SetState(touch);
 
-        if (useGestures)
-        {
-            GetGesture(touch, touchSuper).Enable(receiver);
-        }
+        RequestPrompt(GetGesture(touch, touchSuper), receiver);
     }
 
     protected void PlanBlock(Vector3 _vAttackPoint)
@@ -433,10 +446,7 @@ public class TeamAI
             blocker.SetState(PlayerAI.PlayerState.BLOCK);
             blocker.other.positionTarget = new Vector3(teamSign * BASE_X, 0f, -_vAttackPoint.z * 0.5f);
 
-            if (useGestures)
-            {
-                game.managerGesture.m_Block.Enable(blocker);
-            }
+            RequestPrompt(game.managerGesture.m_Block, blocker);
         }
         else
         {
@@ -456,8 +466,7 @@ public class TeamAI
         bool success;
         if (useGestures)
         {
-            success = managerGesture.m_Block.Matched(player) && managerGesture.m_Block.GetSuccess(player);
-            managerGesture.DeactivateAll(teamId);
+            success = PromptMatched(managerGesture.m_Block, player) && managerGesture.m_Block.GetSuccess(player);
         }
         else
         {
@@ -474,6 +483,10 @@ public class TeamAI
         if (success)
         {
             // the ball goes back down into the attackers' court
+            if (useGestures)
+            {
+                PromptDone();
+            }
             receiver = null;
             Vector3 target = new Vector3(-teamSign * Random.Range(1f, 4f), 0f, Random.Range(-3.5f, 3.5f));
             game.BallToTarget(player, target, Ball.BallHitMode.BLOCK, true);
@@ -482,10 +495,6 @@ public class TeamAI
         {
             // the spike goes through: the receiver digs it to the blocker
             player.positionTarget = SetSpot(0f);
-            if (useGestures)
-            {
-                GetGesture(touch, touchSuper).Enable(receiver);
-            }
         }
     }
 
@@ -505,9 +514,9 @@ public class TeamAI
         if (useGestures)
         {
             ManagerGesture.GestureActions gesture = GetGesture(touch, touchSuper);
-            matched = gesture.Matched(player);
+            matched = PromptMatched(gesture, player);
             success = matched && gesture.GetSuccess(player);
-            game.managerGesture.DeactivateAll(teamId);
+            PromptDone();
         }
         else
         {
@@ -604,8 +613,61 @@ public class TeamAI
 
     #region Helpers
 
+    // the prompt for the player's next touch, shown when the last one's result has gone
+    protected void RequestPrompt(ManagerGesture.GestureActions _gesture, PlayerAI _player)
+    {
+        if (!useGestures)
+        {
+            return;
+        }
+        promptGestures.Add(_gesture);
+        promptPlayers.Add(_player);
+        EnablePrompt();
+    }
+
+    protected void EnablePrompt()
+    {
+        if (promptWait > 0f)
+        {
+            return;
+        }
+        for (int i = 0; i < promptGestures.Count; i++)
+        {
+            promptGestures[i].Enable(promptPlayers[i]);
+        }
+        ClearPrompts();
+    }
+
+    protected void ClearPrompts()
+    {
+        promptGestures.Clear();
+        promptPlayers.Clear();
+    }
+
+    // a prompt not shown yet has no answer
+    protected bool PromptMatched(ManagerGesture.GestureActions _gesture, PlayerAI _player)
+    {
+        for (int i = 0; i < promptGestures.Count; i++)
+        {
+            if (promptGestures[i] == _gesture && promptPlayers[i] == _player)
+            {
+                return false;
+            }
+        }
+        return _gesture.Matched(_player);
+    }
+
+    // the touch is played: the team's prompts go and the next waits for the result to be shown
+    protected void PromptDone()
+    {
+        ManagerGame.instance.managerGesture.DeactivateAll(teamId);
+        ClearPrompts();
+        promptWait = PROMPT_GAP;
+    }
+
     protected void ResetRally()
     {
+        ClearPrompts();
         serving = false;
         receiver = null;
         blocker = null;

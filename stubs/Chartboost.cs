@@ -1,5 +1,5 @@
-// Stands in for the Chartboost ad SDK (namespace ChartboostSDK): an ad is ready while Chartboost.adsReady is
-// true, and showing one fires the events a real ad fires, in the same order, then closes it at once.
+// Stands in for the Chartboost ad SDK (namespace ChartboostSDK): an ad is ready while Chartboost.adsReady (the
+// more-apps page: moreAppsReady) is true, and showing one fires the events a real ad fires, in the same order, then closes it at once.
 using System;
 using UnityEngine;
 
@@ -34,6 +34,8 @@ namespace ChartboostSDK
 	{
 		/// <summary>Host/test switch: false means no ad of any kind is ready.</summary>
 		public static bool adsReady = true;
+		/// <summary>Host/test switch: false means the more-apps page is not ready.</summary>
+		public static bool moreAppsReady = true;
 
 		public static event Action<CBLocation> didCacheInterstitial;
 		public static event Func<CBLocation, bool> shouldDisplayInterstitial;
@@ -66,7 +68,7 @@ namespace ChartboostSDK
 
 		static Chartboost()
 		{
-			Engine.OnReset += () => adsReady = true;
+			Engine.OnReset += () => { adsReady = true; moreAppsReady = true; };
 		}
 
 		public static bool hasInterstitial(CBLocation location)
@@ -81,7 +83,7 @@ namespace ChartboostSDK
 
 		public static bool hasMoreApps(CBLocation location)
 		{
-			return adsReady;
+			return moreAppsReady;
 		}
 
 		// A missing handler lets the ad show, as the SDK does.
@@ -95,9 +97,9 @@ namespace ChartboostSDK
 			return show;
 		}
 
-		static bool NotReady(Action<CBLocation, CBImpressionError> didFailToLoad, CBLocation location)
+		static bool NotReady(bool ready, Action<CBLocation, CBImpressionError> didFailToLoad, CBLocation location)
 		{
-			if (adsReady)
+			if (ready)
 				return false;
 			if (didFailToLoad != null)
 				didFailToLoad(location, CBImpressionError.NoAdFound);
@@ -106,7 +108,7 @@ namespace ChartboostSDK
 
 		public static void showInterstitial(CBLocation location)
 		{
-			if (NotReady(didFailToLoadInterstitial, location) || !ShouldDisplay(shouldDisplayInterstitial, location))
+			if (NotReady(adsReady, didFailToLoadInterstitial, location) || !ShouldDisplay(shouldDisplayInterstitial, location))
 				return;
 			Console.WriteLine("[ad] Chartboost interstitial shown at " + location);
 			didDisplayInterstitial?.Invoke(location);
@@ -116,7 +118,7 @@ namespace ChartboostSDK
 
 		public static void showRewardedVideo(CBLocation location)
 		{
-			if (NotReady(didFailToLoadRewardedVideo, location) || !ShouldDisplay(shouldDisplayRewardedVideo, location))
+			if (NotReady(adsReady, didFailToLoadRewardedVideo, location) || !ShouldDisplay(shouldDisplayRewardedVideo, location))
 				return;
 			Console.WriteLine("[ad] Chartboost rewarded video shown at " + location);
 			willDisplayVideo?.Invoke(location);
@@ -128,7 +130,7 @@ namespace ChartboostSDK
 
 		public static void showMoreApps(CBLocation location)
 		{
-			if (NotReady(didFailToLoadMoreApps, location) || !ShouldDisplay(shouldDisplayMoreApps, location))
+			if (NotReady(moreAppsReady, didFailToLoadMoreApps, location) || !ShouldDisplay(shouldDisplayMoreApps, location))
 				return;
 			Console.WriteLine("[ad] Chartboost more apps shown at " + location);
 			didDisplayMoreApps?.Invoke(location);

@@ -79,6 +79,9 @@ namespace UnityEngine
 		/// <summary>Drops every object and the engine's state; registered scenes and prefabs stay.</summary>
 		public static void Reset()
 		{
+			// as when the application quits, enabled behaviours get OnDisable first
+			foreach (MonoBehaviour mb in s_Behaviours.ToArray())
+				if (mb.m_EnabledState) { mb.m_EnabledState = false; Call(mb, "OnDisable"); }
 			foreach (GameObject go in s_Objects)
 			{
 				go.m_Destroyed = true;

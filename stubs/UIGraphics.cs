@@ -92,6 +92,8 @@ namespace UnityEngine.UI
 		public override void EngineActiveChanged(bool active)
 		{
 			base.EngineActiveChanged(active);
+			if (!active)
+				m_Printed = "";
 			if (active && m_Text.Length > 0 && m_Text != m_Printed)
 				Show();
 		}

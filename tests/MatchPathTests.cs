@@ -1,0 +1,123 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+using GS = ManagerGame.GameState;
+using Mode = ManagerGesture.GestureMode;
+
+public class MatchPathTests
+{
+	static ManagerGame Open(Mode mode, int sets)
+	{
+		ManagerVolleyGame s = ManagerVolleyGame.instance();
+		s.playMode = mode;
+		s.isMultiplayer = mode == Mode.MODE_NETWORK;
+		s.setCount = sets;
+		s.setLength = 1;
+		s.lastSetLength = 1;
+		Play.Open("Game");
+		Play.Frames(1);
+		return ManagerGame.instance;
+	}
+
+	// A team takes the match point as the serve is due: one point short, the ball lands in the other half.
+	static void EndMatch(bool teamA = true)
+	{
+		ManagerGame g = ManagerGame.instance;
+		Assert.True(Play.Until(() => g.stateCurrent == GS.STATE_SERVE_GO, 1500));
+		if (teamA) g.managerScore.currentMatch.scoreTeamA = g.managerScore.scoreToWinLastSet;
+		else g.managerScore.currentMatch.scoreTeamB = g.managerScore.scoreToWinLastSet;
+		g.NotifyBallCollision(g.managerAI.teams[1].players[0], new Vector3((teamA ? -3f : 3f) * g.managerAI.teams[0].teamSign, 0f, 1f), "Floor");
+		Assert.True(Play.Until(() => SceneManager.GetActiveScene().name == "Menu", 600));
+	}
+
+	[Fact]
+	public void SetPointWithReplayPlaysTheRallyBackThenServes()
+	{
+		Play.Fresh();
+		Random.InitState(7);
+		ManagerGame g = Open(Mode.MODE_AI, 3);
+		g.doReplay = true;
+		// no aces or serve faults, so every point has a rally to replay
+		foreach (TeamAI t in g.managerAI.teams) t.successChance = new[] { 1f, 1f, 1f };
+		Assert.True(Play.Until(() => g.stateCurrent == GS.STATE_POINT_SET, 30000));
+		Assert.True(Play.Until(() => EZReplayManager.getCurrentMode() == 1, 400));
+		Assert.Equal(GS.STATE_REPLAY, g.stateCurrent);
+		Vector3 at = g.ball.transform.position;
+		Play.Frames(40);
+		Assert.NotEqual(at, g.ball.transform.position);
+		Assert.False(g.cameraMain.activeSelf);
+		Assert.True(g.cameraReplayLast.activeSelf);
+		Assert.Null(GameObject.Find("BallTrail(Clone)"));
+		Play.Frames(1);
+		Assert.Same(g.ball.transform, GameObject.Find("BallTrail(Clone)").transform.parent);
+		Assert.True(Play.Until(() => g.stateCurrent == GS.STATE_SERVE_READY_CAMERA, 3000));
+		Assert.Equal(0, EZReplayManager.getCurrentMode());
+		Assert.False(g.cameraReplayLast.activeSelf);
+		Assert.Same(g.cameraMain.GetComponent<Camera>(), Camera.main);
+	}
+
+	[Fact]
+	public void WonQuickMatchStoresRewardOneAndOpensTheMainMenu()
+	{
+		Play.Fresh();
+		Open(Mode.MODE_SINGLE, 1);
+		EndMatch();
+		Assert.Equal(1, PlayerPrefs.GetInt("GiveReward"));
+		Assert.Equal(Menu.MenuPageId.MAIN_MENU, ManagerVolleyGame.instance().currentPage);
+		Assert.Equal(-1, PlayerPrefs.GetInt("TournamentPlayerTeam"));
+	}
+
+	[Fact]
+	public void TournamentWinsClimbTheBracketAndTheFinalPaysFive()
+	{
+		Play.Fresh();
+		ManagerTournament t = ManagerTournament.singleton;
+		t.StartTournament(2, new TeamAssetData().nation.Length);
+		Scenes.PickTournamentMatch();
+		Open(Mode.MODE_AI, 1);
+		int opponent = ManagerVolleyGame.instance().chooseTeamB;
+		EndMatch();
+		Assert.Equal(PlayerTeam.TEAM_A, t.m_Plays[0].m_Winner);
+		Assert.Equal(2, t.m_Plays.Find(p => p.m_PlayerTeam && p.m_Stage == 2).m_SquadIdA);
+		Assert.Equal((int)Menu.MenuPageId.TOURNAMENT_PAGE, PlayerPrefs.GetInt("CurrentPage"));
+		Assert.Equal(2, PlayerPrefs.GetInt("TournamentPlayerTeam"));
+		Assert.StartsWith("2," + opponent + ",4,0,1;", PlayerPrefs.GetString("TournamentPlays"));
+		Assert.False(PlayerPrefs.HasKey("GiveReward"));
+
+		for (int stage = 2; stage >= 1; stage /= 2)
+		{
+			Assert.True(Scenes.Click("Play"));
+			Assert.Equal(t.m_Plays.Find(p => p.m_PlayerTeam && p.m_Stage == stage).m_SquadIdB, ManagerGame.instance.squadIdTeamB);
+			EndMatch();
+		}
+		Assert.Equal(5, PlayerPrefs.GetInt("GiveReward"));
+		Assert.Equal((int)Menu.MenuPageId.TOURNAMENT_WIN, PlayerPrefs.GetInt("CurrentPage"));
+		Assert.Equal(-1, t.m_PlayerTeam);
+	}
+
+	[Fact]
+	public void LostTournamentMatchEndsTheTournament()
+	{
+		Play.Fresh();
+		ManagerTournament.singleton.StartTournament(0, new TeamAssetData().nation.Length);
+		Scenes.PickTournamentMatch();
+		Open(Mode.MODE_AI, 1);
+		EndMatch(false);
+		Assert.Equal((int)Menu.MenuPageId.TOURNAMENT_LOSE, PlayerPrefs.GetInt("CurrentPage"));
+		Assert.Equal(-1, PlayerPrefs.GetInt("TournamentPlayerTeam"));
+		Assert.False(PlayerPrefs.HasKey("GiveReward"));
+	}
+
+	[Fact]
+	public void OnlineMatchReachesItsFirstServe()
+	{
+		Play.Fresh();
+		ManagerGame g = Open(Mode.MODE_NETWORK, 1);
+		Assert.IsType<NetworkBall>(g.ball);
+		ManagerVolleyGame.instance().NotifyGameplayCreated();
+		Assert.True(Play.Until(() => g.stateCurrent == GS.STATE_SERVE_GO, 1500));
+		Play.Tap(KeyCode.Space, 32);
+		Assert.True(Play.Until(() => g.ballTouchesTotal == 1, 300));
+		Assert.True(g.ball.IsInGame());
+	}
+}
