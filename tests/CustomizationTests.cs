@@ -122,6 +122,8 @@ public class CustomizationTests
 		Click("PreviousGender");
 		Assert.Equal("Women", cc.genderName.text);
 		Assert.Equal(3, Data(cc, 1).hairIndex);
+		Click("PreviousGender");
+		Assert.Equal("Men", cc.genderName.text);
 	}
 
 	[Fact]
