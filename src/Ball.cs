@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Collections;
 
 /// <summary>
 /// The match ball (tag "Ball"). Each hit starts a flight: one or two parabolic legs from where the

@@ -978,6 +978,7 @@ public class ManagerGesture : MonoBehaviour
                 // Restores the default so the next serve starts at the base oscillation speed.
                 serveBarBaseSpeed = 2f;
                 servingButtonHoldTime = 0;
+                serveButtonPressStart = false;
 
                 button.GetComponent<Button>().onClick.RemoveAllListeners();
                 // Reset to white just in case the player is spamming the button without waiting until it disappears

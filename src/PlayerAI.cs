@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Collections;
 
 /// <summary>
 /// One beach player. Its team (TeamAI) sets positionTarget and the state; the player walks

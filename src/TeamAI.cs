@@ -326,7 +326,7 @@ public class TeamAI
             NewFlight(ball);
         }
 
-        if (blockPending && ball.GetTimeToMidpoint() <= 0f)
+        if (blockPending && ball.CanBePlayed() && ball.GetTimeToMidpoint() <= 0f)
         {
             ResolveBlock();
         }
