@@ -111,6 +111,7 @@ public static class Program
 			}
 
 			Engine.Frame();
+			ShowStands();
 
 			// once a match's ManagerGame has started (its Start and first Update have run)
 			ManagerGame game = ManagerGame.instance;
@@ -138,6 +139,32 @@ public static class Program
 			}
 		}
 		return 0;
+	}
+
+	static readonly Dictionary<string, string> shownStands = new Dictionary<string, string>();
+
+	/// <summary>The renderer's part on the customization screen: prints what a stand shows when it changes.</summary>
+	static void ShowStands()
+	{
+		for (int i = 0; i < 2; i++)
+		{
+			GameObject stand = GameObject.Find("Stand" + i);
+			if (stand == null) return;
+			string shown = "";
+			foreach (Renderer r in stand.GetComponentsInChildren<Renderer>())
+			{
+				if (r.name == "BlobShadow") continue;
+				List<string> materials = new List<string>();
+				foreach (Material m in r.sharedMaterials) materials.Add(m != null ? m.name.Replace(" (Instance)", "") : "none");
+				shown += (shown == "" ? "" : "; ") + r.transform.parent.name.Replace("(Clone)", "") + " (" + string.Join(", ", materials) + ")";
+			}
+			string last;
+			if (!shownStands.TryGetValue(stand.name, out last) || last != shown)
+			{
+				shownStands[stand.name] = shown;
+				Console.WriteLine("[" + stand.name + "] " + shown);
+			}
+		}
 	}
 
 	/// <summary>A key name (and hold frames) presses the key; anything else clicks that button.</summary>

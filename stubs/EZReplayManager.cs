@@ -143,7 +143,10 @@ public static class EZReplayManager
 			return;
 		EnsureDriver();
 		if (mode != Mode.PLAYBACK)
+		{
 			SaveLiveState();
+			System.Console.WriteLine("[replay] playing back " + frames.Count + " recorded frames");
+		}
 		mode = Mode.PLAYBACK;
 		paused = !playImmediately;
 		step = backwards ? -1 : 1;
@@ -208,6 +211,7 @@ public static class EZReplayManager
 		}
 		liveState = null;
 		mode = Mode.PLAY;
+		System.Console.WriteLine("[replay] back to the game");
 	}
 
 	static void Tick()

@@ -16,6 +16,8 @@ namespace UnityEngine
 
 		/// <summary>Called by Reset so other stand-ins can clear their static state.</summary>
 		public static event Action OnReset;
+		/// <summary>The frame is drawn: after OnGUI, before the end-of-frame coroutines.</summary>
+		public static event Action OnRender;
 
 		internal static readonly List<GameObject> s_Objects = new List<GameObject>();
 		static readonly List<MonoBehaviour> s_Behaviours = new List<MonoBehaviour>();
@@ -47,6 +49,7 @@ namespace UnityEngine
 				RunCoroutines(false);
 				RunMessage("LateUpdate");
 				RunMessage("OnGUI");
+				if (OnRender != null) OnRender();
 				s_InEndOfFrame = true;
 				RunCoroutines(true);
 				s_InEndOfFrame = false;

@@ -1,6 +1,8 @@
 // Stands in for the engine's UI graphics (UnityEngine.UI.Graphic, MaskableGraphic, Text, Image). Text is the
-// player's screen here: it prints "[<object name>] <text>" to the console when it changes while shown.
+// player's screen here: when a frame is drawn, each shown Text whose text differs from what it last showed prints
+// "[<object name>] <text>" to the console.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine.UI
 {
@@ -77,16 +79,29 @@ namespace UnityEngine.UI
 				if (v == m_Text)
 					return;
 				m_Text = v;
-				if (gameObject != null && gameObject.activeInHierarchy)
-					Show();
+				s_Changed.Add(this);
 			}
 		}
 
-		void Show()
+		// The screen is drawn once a frame: a shown text prints when it differs from what it last showed.
+		static readonly List<Text> s_Changed = new List<Text>();
+
+		static Text()
 		{
-			m_Printed = m_Text;
-			if (m_Text.Length > 0)
-				Console.WriteLine("[" + gameObject.name + "] " + m_Text);
+			Engine.OnReset += () => s_Changed.Clear();
+			Engine.OnRender += () =>
+			{
+				Text[] changed = s_Changed.ToArray();
+				s_Changed.Clear();
+				foreach (Text t in changed)
+				{
+					if (t == null || !t.gameObject.activeInHierarchy || t.m_Text == t.m_Printed)
+						continue;
+					t.m_Printed = t.m_Text;
+					if (t.m_Text.Length > 0)
+						Console.WriteLine("[" + t.gameObject.name + "] " + t.m_Text);
+				}
+			};
 		}
 
 		public override void EngineActiveChanged(bool active)
@@ -94,8 +109,8 @@ namespace UnityEngine.UI
 			base.EngineActiveChanged(active);
 			if (!active)
 				m_Printed = "";
-			if (active && m_Text.Length > 0 && m_Text != m_Printed)
-				Show();
+			else
+				s_Changed.Add(this);
 		}
 	}
 
