@@ -21,7 +21,7 @@ public static class Program
 	public static int Main(string[] args)
 	{
 		string scene = "Game";
-		string edition = "paid";
+		string edition = "free";
 		int frames = -1;
 		bool fast = false, stay = false, replay = false, tournament = false;
 		ManagerVolleyGame settings = ManagerVolleyGame.instance();
