@@ -109,14 +109,21 @@ public class MatchPathTests
 	}
 
 	[Fact]
-	public void OnlineMatchReachesItsFirstServe()
+	public void OnlineMatchReachesItsFirstServeOnlyThroughAllowServeMode()
 	{
 		Play.Fresh();
 		ManagerGame g = Open(Mode.MODE_NETWORK, 1);
 		Assert.IsType<NetworkBall>(g.ball);
 		ManagerVolleyGame.instance().NotifyGameplayCreated();
+		Assert.True(Play.Until(() => g.stateCurrent == GS.STATE_INTRO, 10));
+		// the game then skips AllowServeMode: the session has not allowed the serve
+		ManagerVolleyGame.instance().playMode = Mode.MODE_SINGLE;
 		Assert.True(Play.Until(() => g.stateCurrent == GS.STATE_SERVE_GO, 1500));
 		Play.Tap(KeyCode.Space, 32);
+		Play.Frames(120);
+		Assert.Equal(GS.STATE_SERVE_GO, g.stateCurrent);
+		Assert.False(g.ball.IsInGame());
+		((NetworkBall)g.ball).AllowServeMode();
 		Assert.True(Play.Until(() => g.ballTouchesTotal == 1, 300));
 		Assert.True(g.ball.IsInGame());
 	}
