@@ -127,6 +127,21 @@ public class CustomizationTests
 	}
 
 	[Fact]
+	public void FemaleLimitsHitBothStandsOnFemaleAndStand0OnMixed()
+	{
+		CharacterCustomization cc = Open();
+		Click("SelectCharacter0", "HairToggle", "PreviousHair", "PreviousHair", "FacialHairToggle", "NextFacialHair", "ReturnToTeam");
+		Click("SelectCharacter1", "HairToggle", "PreviousHair", "PreviousHair", "ReturnToTeam");
+		CharacterData a = Data(cc, 0), b = Data(cc, 1);
+		Click("PreviousGender");	// Men to Mixed: the choices the stands held are clamped first
+		Assert.Equal(new[] { 3, -1, 5 }, new[] { a.hairIndex, a.facialHairIndex, b.hairIndex });
+		Click("NextGender");
+		a = Data(cc, 0); b = Data(cc, 1);
+		Click("NextGender");	// Men to Women
+		Assert.Equal(new[] { 3, -1, 3 }, new[] { a.hairIndex, a.facialHairIndex, b.hairIndex });
+	}
+
+	[Fact]
 	public void SecondCharacterZoomsAndItsEyePanelFollowsTheToggle()
 	{
 		CharacterCustomization cc = Open();
