@@ -1,19 +1,10 @@
-// Stands in for the engine's legacy animation component (UnityEngine.Animation, AnimationState, WrapMode):
+// Stands in for the engine's legacy animation component (UnityEngine.Animation, AnimationState):
 // no skeleton is posed; each state keeps its clock, speed, weight and playing flag as the engine would.
 using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum WrapMode
-	{
-		Default = 0,
-		Once = 1,
-		Loop = 2,
-		PingPong = 4,
-		ClampForever = 8
-	}
-
 	[System.Serializable]
 	public class AnimationState
 	{
@@ -23,29 +14,19 @@ namespace UnityEngine
 		public float length = 1f;
 		public bool enabled;
 		public float weight;
-		public WrapMode wrapMode = WrapMode.Default;
 
 		// CrossFade target: the weight moves towards fadeTarget at fadeRate per second; a state faded
 		// to zero stops.
 		internal float fadeTarget = 1f;
 		internal float fadeRate;
-
-		public float normalizedTime
-		{
-			get { return length > 0f ? time / length : 0f; }
-			set { time = value * length; }
-		}
 	}
 
 	/// <summary>
 	/// States are made on demand by name, so any clip name works. Playing states advance by
-	/// Time.deltaTime * speed each frame; Once/Default states stop (and rewind) at their end, Loop wraps,
-	/// PingPong and ClampForever hold.
+	/// Time.deltaTime * speed each frame and stop (and rewind) at their end.
 	/// </summary>
 	public class Animation : MonoBehaviour, IEnumerable
 	{
-		public WrapMode wrapMode = WrapMode.Default;
-
 		[SerializeField] List<AnimationState> m_States = new List<AnimationState>();
 
 		public AnimationState this[string name]
@@ -57,7 +38,7 @@ namespace UnityEngine
 					if (s.name == name)
 						return s;
 				}
-				AnimationState state = new AnimationState { name = name, wrapMode = wrapMode };
+				AnimationState state = new AnimationState { name = name };
 				m_States.Add(state);
 				return state;
 			}
@@ -66,29 +47,6 @@ namespace UnityEngine
 		public IEnumerator GetEnumerator()
 		{
 			return new List<AnimationState>(m_States).GetEnumerator();
-		}
-
-		public bool isPlaying
-		{
-			get
-			{
-				foreach (AnimationState s in m_States)
-				{
-					if (s.enabled)
-						return true;
-				}
-				return false;
-			}
-		}
-
-		public bool IsPlaying(string name)
-		{
-			foreach (AnimationState s in m_States)
-			{
-				if (s.name == name)
-					return s.enabled;
-			}
-			return false;
 		}
 
 		/// <summary>Plays the default (first) clip.</summary>
@@ -115,20 +73,11 @@ namespace UnityEngine
 			return true;
 		}
 
+		/// <summary>Fades the named clip in and the others out over fadeLength (0.3) seconds.</summary>
 		public void CrossFade(string name)
 		{
-			CrossFade(name, 0.3f);
-		}
-
-		/// <summary>Fades the named clip in and the others out over fadeLength seconds.</summary>
-		public void CrossFade(string name, float fadeLength)
-		{
+			const float fadeLength = 0.3f;
 			AnimationState state = this[name];
-			if (fadeLength <= 0f)
-			{
-				Play(name);
-				return;
-			}
 			foreach (AnimationState s in m_States)
 			{
 				if (s == state || !s.enabled)
@@ -145,11 +94,6 @@ namespace UnityEngine
 		{
 			foreach (AnimationState s in m_States)
 				StopState(s);
-		}
-
-		public void Stop(string name)
-		{
-			StopState(this[name]);
 		}
 
 		public void Rewind(string name)
@@ -189,21 +133,8 @@ namespace UnityEngine
 				}
 
 				s.time += dt * s.speed;
-				if (s.length <= 0f)
-					continue;
-				switch (s.wrapMode)
-				{
-					case WrapMode.Loop:
-						s.time -= (float)System.Math.Floor(s.time / s.length) * s.length;
-						break;
-					case WrapMode.PingPong:
-					case WrapMode.ClampForever:
-						break;
-					default:
-						if (s.time >= s.length || s.time < 0f)
-							StopState(s);
-						break;
-				}
+				if (s.length > 0f && (s.time >= s.length || s.time < 0f))
+					StopState(s);
 			}
 		}
 	}

@@ -7,20 +7,8 @@ namespace UnityEngine
 
 	public class AudioSource : Behaviour
 	{
-		public AudioClip clip;
-		public float volume = 1f;
-		public bool loop;
-
-		public bool isPlaying { get; private set; }
-
 		public void Play()
 		{
-			isPlaying = clip != null;
-		}
-
-		public void Stop()
-		{
-			isPlaying = false;
 		}
 
 		public void PlayOneShot(AudioClip clip)

@@ -75,13 +75,10 @@ namespace UnityEngine
 			}
 			copy.transform.localPosition = source.transform.localPosition;
 			copy.transform.localRotation = source.transform.localRotation;
-			copy.transform.localScale = source.transform.localScale;
 			foreach (Component c in source.m_Components.ToArray())
 			{
 				if (c is Transform || c.m_Destroyed) continue;
-				Component cc = copy.GetComponent(c.GetType());
-				if (cc == null || map.ContainsValue(cc)) cc = copy.AddComponent(c.GetType());
-				if (cc == null) continue;
+				Component cc = copy.AddComponent(c.GetType());
 				map[c] = cc;
 				pairs.Add(new KeyValuePair<Component, Component>(c, cc));
 			}

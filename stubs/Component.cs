@@ -1,7 +1,5 @@
 // Stands in for UnityEngine.Component and UnityEngine.Behaviour: the parts a GameObject is made of, their
 // lookups on the owning object and, for behaviours, the `enabled` switch that drives OnEnable/OnDisable.
-using System;
-
 namespace UnityEngine
 {
 	public class Component : Object
@@ -12,21 +10,11 @@ namespace UnityEngine
 
 		public Transform transform { get { return m_GameObject.transform; } }
 
-		public string tag { get { return m_GameObject.tag; } set { m_GameObject.tag = value; } }
-
 		public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
-
-		public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
-
-		public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
 
 		public T GetComponentInChildren<T>(bool includeInactive = false) { return m_GameObject.GetComponentInChildren<T>(includeInactive); }
 
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
-
-		public void SendMessage(string methodName) { m_GameObject.SendMessage(methodName); }
-
-		public void SendMessage(string methodName, object value) { m_GameObject.SendMessage(methodName, value); }
 
 		/// <summary>
 		/// Host helper (not Unity API): called on every component of a GameObject whose activeInHierarchy

@@ -12,10 +12,6 @@ namespace UnityEngine
 
 		public static void LogError(object message) { Console.WriteLine("Error: " + message); }
 
-		public static void DrawLine(Vector3 start, Vector3 end) { }
-
 		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-
-		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
 	}
 }

@@ -24,9 +24,9 @@ namespace UnityEngine
 		static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
 		static readonly List<Object> s_DestroyQueue = new List<Object>();
 		static readonly List<KeyValuePair<Object, float>> s_TimedDestroys = new List<KeyValuePair<Object, float>>();
-		static List<Component> s_Pending = new List<Component>();
+		static List<MonoBehaviour> s_Pending = new List<MonoBehaviour>();
 		static readonly HashSet<Object> s_Dying = new HashSet<Object>(ReferenceComparer.Instance);
-		static readonly Dictionary<string, MethodInfo> s_Methods = new Dictionary<string, MethodInfo>();
+		static readonly Dictionary<(Type, string, int), MethodInfo> s_Methods = new Dictionary<(Type, string, int), MethodInfo>();
 		internal static int s_BuildDepth;
 		internal static bool s_InFrame;
 		static bool s_InEndOfFrame;
@@ -84,7 +84,7 @@ namespace UnityEngine
 		{
 			// as when the application quits, enabled behaviours get OnDisable first
 			foreach (MonoBehaviour mb in s_Behaviours.ToArray())
-				if (mb.m_EnabledState) { mb.m_EnabledState = false; Call(mb, "OnDisable"); }
+				Disable(mb);
 			foreach (GameObject go in s_Objects)
 			{
 				go.m_Destroyed = true;
@@ -95,7 +95,7 @@ namespace UnityEngine
 			s_Coroutines.Clear();
 			s_DestroyQueue.Clear();
 			s_TimedDestroys.Clear();
-			s_Pending = new List<Component>();
+			s_Pending = new List<MonoBehaviour>();
 			s_BuildDepth = 0;
 			s_InFrame = false;
 			s_InEndOfFrame = false;
@@ -122,12 +122,9 @@ namespace UnityEngine
 
 		static void AwakePending()
 		{
-			List<Component> list = s_Pending;
-			s_Pending = new List<Component>();
-			foreach (Component c in list)
-			{
-				if (c is MonoBehaviour mb) EnsureAwake(mb);
-			}
+			List<MonoBehaviour> list = s_Pending;
+			s_Pending = new List<MonoBehaviour>();
+			foreach (MonoBehaviour mb in list) EnsureAwake(mb);
 		}
 
 		/// <summary>Awake (once, when the object is active in the hierarchy), then OnEnable if enabled.</summary>
@@ -142,6 +139,12 @@ namespace UnityEngine
 				Call(mb, "Awake");
 			}
 			UpdateEnabledState(mb);
+		}
+
+		/// <summary>OnDisable for a behaviour that got OnEnable (on destroy or reset).</summary>
+		static void Disable(MonoBehaviour mb)
+		{
+			if (mb.m_EnabledState) { mb.m_EnabledState = false; Call(mb, "OnDisable"); }
 		}
 
 		/// <summary>Delivers OnEnable/OnDisable when "awake, enabled and active in hierarchy" changes.</summary>
@@ -259,7 +262,7 @@ namespace UnityEngine
 					if (comp is Transform) { Debug.LogError("Can't destroy Transform component of '" + comp.name + "'"); return; }
 					if (comp is MonoBehaviour mb)
 					{
-						if (mb.m_EnabledState) { mb.m_EnabledState = false; Call(mb, "OnDisable"); }
+						Disable(mb);
 						StopAllCoroutines(mb);
 						if (mb.m_Awoken) Call(mb, "OnDestroy");
 					}
@@ -275,7 +278,7 @@ namespace UnityEngine
 				{
 					foreach (Component c in g.m_Components.ToArray())
 					{
-						if (c is MonoBehaviour mb && mb.m_EnabledState) { mb.m_EnabledState = false; Call(mb, "OnDisable"); }
+						if (c is MonoBehaviour mb) Disable(mb);
 					}
 				}
 				foreach (GameObject g in subtree)
@@ -408,7 +411,7 @@ namespace UnityEngine
 		/// <summary>Instance method by name with the given parameter count, private or public, most derived first.</summary>
 		internal static MethodInfo FindMethod(Type type, string name, int parameterCount)
 		{
-			string key = type.AssemblyQualifiedName + "|" + name + "|" + parameterCount;
+			(Type, string, int) key = (type, name, parameterCount);
 			MethodInfo found;
 			if (s_Methods.TryGetValue(key, out found)) return found;
 			for (Type t = type; t != null && found == null; t = t.BaseType)

@@ -21,11 +21,6 @@ namespace UnityEngine
 
 		public GameObject(string name) : this(name, false) { }
 
-		public GameObject(string name, params Type[] components) : this(name, false)
-		{
-			foreach (Type t in components) AddComponent(t);
-		}
-
 		internal GameObject(string name, bool asset)
 		{
 			m_Name = name;
@@ -48,8 +43,6 @@ namespace UnityEngine
 		}
 
 		public Transform transform { get { return m_Transform; } }
-
-		public GameObject gameObject { get { return this; } }
 
 		public bool activeSelf { get { return m_ActiveSelf; } }
 
@@ -84,13 +77,6 @@ namespace UnityEngine
 			{
 				Debug.LogError("AddComponent: a GameObject already has a Transform");
 				return null;
-			}
-			foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-			{
-				foreach (Type t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-				{
-					if (t != null && GetComponent(t) == null) AddComponent(t);
-				}
 			}
 			Component c = (Component)Activator.CreateInstance(componentType, true);
 			Serializer.FillDefaults(c);
@@ -159,10 +145,8 @@ namespace UnityEngine
 
 		// ---- messages ----
 
-		public void SendMessage(string methodName) { SendMessage(methodName, null); }
-
 		/// <summary>Calls the named method on every MonoBehaviour of this object that has it (logs an error if none does).</summary>
-		public void SendMessage(string methodName, object value)
+		public void SendMessage(string methodName)
 		{
 			if (!activeInHierarchy) return;
 			bool received = false;
@@ -172,7 +156,7 @@ namespace UnityEngine
 				MethodInfo m = Engine.FindMethod(c.GetType(), methodName, 0) ?? Engine.FindMethod(c.GetType(), methodName, 1);
 				if (m == null) continue;
 				received = true;
-				Engine.Invoke(c, m, m.GetParameters().Length == 0 ? null : new object[] { value });
+				Engine.Invoke(c, m, m.GetParameters().Length == 0 ? null : new object[] { null });
 			}
 			if (!received) Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}

@@ -98,10 +98,6 @@ namespace UnityEngine
 
 		public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
 
-		public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
-
-		public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
-
 		/// <summary>Pixels, origin bottom-left.</summary>
 		public static Vector3 mousePosition { get { return s_MousePosition; } }
 	}

@@ -1,5 +1,5 @@
 // Stands in for UnityEngine.MonoBehaviour (script base with coroutines) and the coroutine types
-// Coroutine, YieldInstruction, WaitForSeconds and WaitForEndOfFrame. The engine finds the message
+// Coroutine, WaitForSeconds and WaitForEndOfFrame. The engine finds the message
 // methods (Awake, OnEnable, Start, Update, LateUpdate, OnGUI, OnDisable, OnDestroy) by name.
 using System.Collections;
 
@@ -21,15 +21,10 @@ namespace UnityEngine
 			}
 			return Engine.StartCoroutine(this, routine);
 		}
-
-	}
-
-	public class YieldInstruction
-	{
 	}
 
 	/// <summary>A running coroutine; yielding it waits until it has finished.</summary>
-	public sealed class Coroutine : YieldInstruction
+	public sealed class Coroutine
 	{
 		internal IEnumerator m_Routine;
 		internal MonoBehaviour m_Owner;
@@ -43,7 +38,7 @@ namespace UnityEngine
 	}
 
 	/// <summary>Waits the given number of seconds of scaled game time.</summary>
-	public sealed class WaitForSeconds : YieldInstruction
+	public sealed class WaitForSeconds
 	{
 		internal float m_Seconds;
 
@@ -51,7 +46,7 @@ namespace UnityEngine
 	}
 
 	/// <summary>Resumes after the frame's OnGUI, before its destroys.</summary>
-	public sealed class WaitForEndOfFrame : YieldInstruction
+	public sealed class WaitForEndOfFrame
 	{
 	}
 }

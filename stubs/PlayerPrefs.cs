@@ -1,6 +1,6 @@
-// Stands in for UnityEngine.PlayerPrefs: int/float/string values by key, kept in a text file
+// Stands in for UnityEngine.PlayerPrefs: int/string values by key, kept in a text file
 // (PlayerPrefs.filePath, host-settable) that is read on first use and written by Save().
-// File lines: `<i|f|s>\t<key>\t<value>` with \\, \t and \n escaped.
+// File lines: `<i|s>\t<key>\t<value>` with \\, \t, \n and \r escaped.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -40,7 +40,6 @@ namespace UnityEngine
 				switch (parts[0])
 				{
 					case "i": int i; if (int.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out i)) s_Values[key] = i; break;
-					case "f": float f; if (float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out f)) s_Values[key] = f; break;
 					case "s": s_Values[key] = text; break;
 				}
 			}
@@ -51,8 +50,8 @@ namespace UnityEngine
 			StringBuilder sb = new StringBuilder();
 			foreach (KeyValuePair<string, object> kv in Values)
 			{
-				string type = kv.Value is int ? "i" : (kv.Value is float ? "f" : "s");
-				string text = kv.Value is float fl ? fl.ToString("R", CultureInfo.InvariantCulture) : Convert.ToString(kv.Value, CultureInfo.InvariantCulture);
+				string type = kv.Value is int ? "i" : "s";
+				string text = Convert.ToString(kv.Value, CultureInfo.InvariantCulture);
 				sb.Append(type).Append('\t').Append(Escape(kv.Key)).Append('\t').Append(Escape(text)).Append('\n');
 			}
 			string dir = Path.GetDirectoryName(filePath);
@@ -80,14 +79,10 @@ namespace UnityEngine
 
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
 
-		public static void DeleteKey(string key) { Values.Remove(key); }
-
 		/// <summary>Forgets every value (the file changes on the next Save).</summary>
 		public static void DeleteAll() { Values.Clear(); }
 
 		public static void SetInt(string key, int value) { Values[key] = value; }
-
-		public static void SetFloat(string key, float value) { Values[key] = value; }
 
 		public static void SetString(string key, string value) { Values[key] = value ?? ""; }
 
@@ -95,12 +90,6 @@ namespace UnityEngine
 		{
 			object v;
 			return Values.TryGetValue(key, out v) && v is int i ? i : defaultValue;
-		}
-
-		public static float GetFloat(string key, float defaultValue = 0f)
-		{
-			object v;
-			return Values.TryGetValue(key, out v) && v is float f ? f : defaultValue;
 		}
 
 		public static string GetString(string key, string defaultValue = "")

@@ -65,7 +65,6 @@ namespace UnityEngine
 				}
 				return new Vector3(Wrap(ex * Mathf.Rad2Deg), Wrap(ey * Mathf.Rad2Deg), Wrap(ez * Mathf.Rad2Deg));
 			}
-			set { this = Euler(value); }
 		}
 
 		static float Wrap(float a)
@@ -98,8 +97,6 @@ namespace UnityEngine
 
 		public static Quaternion LookRotation(Vector3 forward) { return LookRotation(forward, Vector3.up); }
 
-		public void SetLookRotation(Vector3 view) { this = LookRotation(view, Vector3.up); }
-
 		public void SetLookRotation(Vector3 view, Vector3 up) { this = LookRotation(view, up); }
 
 		public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
@@ -107,21 +104,9 @@ namespace UnityEngine
 			return FromN(NQ.Slerp(a.ToN(), b.ToN(), Mathf.Clamp01(t))).NormalizedOrIdentity();
 		}
 
-		public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
-		{
-			return FromN(NQ.Lerp(a.ToN(), b.ToN(), Mathf.Clamp01(t))).NormalizedOrIdentity();
-		}
-
 		public static Quaternion Inverse(Quaternion q) { return FromN(NQ.Inverse(q.ToN())); }
 
 		static float Dot(Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
-
-		/// <summary>Angle in degrees between two rotations.</summary>
-		public static float Angle(Quaternion a, Quaternion b)
-		{
-			float d = Math.Min(Math.Abs(Dot(a.NormalizedOrIdentity(), b.NormalizedOrIdentity())), 1f);
-			return d > 0.999999f ? 0f : (float)Math.Acos(d) * 2f * Mathf.Rad2Deg;
-		}
 
 		/// <summary>Unit quaternion; the zero quaternion (as from `new Quaternion()`) becomes identity.</summary>
 		internal Quaternion NormalizedOrIdentity()

@@ -15,11 +15,9 @@ namespace UnityEngine
 			{
 				foreach (GameObject go in GameObject.FindGameObjectsWithTag("MainCamera"))
 				{
-					if (go == null || !go.activeInHierarchy)
-						continue;
 					foreach (Camera cam in go.GetComponents<Camera>())
 					{
-						if (cam != null && cam.enabled)
+						if (cam.enabled)
 							return cam;
 					}
 				}
@@ -59,14 +57,7 @@ namespace UnityEngine
 			get
 			{
 				if (m_InstancedBy != this)
-				{
-					Material[] shared = Slots;
-					Material[] own = new Material[shared.Length];
-					for (int i = 0; i < shared.Length; i++)
-						own[i] = Instance(shared[i]);
-					m_Materials = own;
-					m_InstancedBy = this;
-				}
+					materials = Slots;
 				return (Material[])m_Materials.Clone();
 			}
 			set
@@ -105,17 +96,6 @@ namespace UnityEngine
 				m_InstancedBy = null;
 			}
 		}
-
-		public Material sharedMaterial
-		{
-			get { return Slots.Length > 0 ? Slots[0] : null; }
-			set
-			{
-				Material[] all = Slots.Length > 0 ? (Material[])Slots.Clone() : new Material[1];
-				all[0] = value;
-				sharedMaterials = all;
-			}
-		}
 	}
 
 	public class MeshRenderer : Renderer
@@ -128,7 +108,6 @@ namespace UnityEngine
 
 	public class Material : Object
 	{
-		readonly Dictionary<string, Texture> m_Textures = new Dictionary<string, Texture>();
 		readonly Dictionary<string, Color> m_Colors = new Dictionary<string, Color>();
 		readonly Dictionary<string, Vector2> m_Offsets = new Dictionary<string, Vector2>();
 
@@ -139,35 +118,15 @@ namespace UnityEngine
 		public Material(Material source)
 		{
 			name = source.name;
-			foreach (KeyValuePair<string, Texture> p in source.m_Textures)
-				m_Textures[p.Key] = p.Value;
 			foreach (KeyValuePair<string, Color> p in source.m_Colors)
 				m_Colors[p.Key] = p.Value;
 			foreach (KeyValuePair<string, Vector2> p in source.m_Offsets)
 				m_Offsets[p.Key] = p.Value;
 		}
 
-		public Color color
-		{
-			get { return GetColor("_Color"); }
-			set { SetColor("_Color", value); }
-		}
-
-		public Texture mainTexture
-		{
-			get { return GetTexture("_MainTex"); }
-			set { SetTexture("_MainTex", value); }
-		}
-
+		/// <summary>Nothing reads a texture back, so none is kept.</summary>
 		public void SetTexture(string propertyName, Texture texture)
 		{
-			m_Textures[propertyName] = texture;
-		}
-
-		public Texture GetTexture(string propertyName)
-		{
-			Texture t;
-			return m_Textures.TryGetValue(propertyName, out t) ? t : null;
 		}
 
 		public void SetColor(string propertyName, Color color)

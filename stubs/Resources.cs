@@ -32,8 +32,7 @@ namespace UnityEngine
 		/// </summary>
 		public static void RegisterPrefab(string path, Func<GameObject> build)
 		{
-			int slash = path.LastIndexOf('/');
-			s_Prefabs[path] = GameObject.CreatePrefab(slash < 0 ? path : path.Substring(slash + 1), build);
+			s_Prefabs[path] = GameObject.CreatePrefab(LastPart(path), build);
 		}
 
 		public static Object Load(string path) { return Load(path, typeof(Object)); }
@@ -45,10 +44,7 @@ namespace UnityEngine
 			if (path == null) return null;
 			Type type = systemTypeInstance ?? typeof(Object);
 			GameObject prefab;
-			if (s_Prefabs.TryGetValue(path, out prefab))
-			{
-				if (type.IsAssignableFrom(typeof(GameObject))) return prefab;
-			}
+			if (s_Prefabs.TryGetValue(path, out prefab) && type.IsAssignableFrom(typeof(GameObject))) return prefab;
 			if (type == typeof(Object) || type == typeof(TextAsset))
 			{
 				string file = Path.Combine(AppContext.BaseDirectory, "Resources", path + ".txt");
@@ -56,22 +52,22 @@ namespace UnityEngine
 				if (type == typeof(TextAsset)) return null;
 			}
 			// An untyped load of art the stand-in lacks: a texture when the path says so, else nothing (a missing prefab).
-			if (type == typeof(Object)) type = prefab == null && path.IndexOf("texture", StringComparison.OrdinalIgnoreCase) >= 0 ? FindType("UnityEngine.Texture2D") : null;
+			if (type == typeof(Object)) type = path.IndexOf("texture", StringComparison.OrdinalIgnoreCase) >= 0 ? typeof(Texture2D) : null;
 			if (type == null || typeof(GameObject).IsAssignableFrom(type) || typeof(Component).IsAssignableFrom(type)) return null;
 			if (type.IsAbstract || type.GetConstructor(Type.EmptyTypes) == null)
 			{
-				if (!type.IsAssignableFrom(FindType("UnityEngine.Texture2D") ?? typeof(void))) return null;
-				type = FindType("UnityEngine.Texture2D");
+				if (!type.IsAssignableFrom(typeof(Texture2D))) return null;
+				type = typeof(Texture2D);
 			}
-			Type placeholderType = type;
 			return Cached(path, type, () =>
 			{
-				Object o = (Object)Activator.CreateInstance(placeholderType);
-				int slash = path.LastIndexOf('/');
-				o.name = slash < 0 ? path : path.Substring(slash + 1);
+				Object o = (Object)Activator.CreateInstance(type);
+				o.name = LastPart(path);
 				return o;
 			});
 		}
+
+		static string LastPart(string path) { return path.Substring(path.LastIndexOf('/') + 1); }
 
 		static Object Cached(string path, Type type, Func<Object> make)
 		{
@@ -84,7 +80,5 @@ namespace UnityEngine
 			}
 			return o;
 		}
-
-		static Type FindType(string fullName) { return typeof(Resources).Assembly.GetType(fullName); }
 	}
 }

@@ -18,18 +18,12 @@ namespace UnityEngine
 
 		public static float deltaTime { get { return Engine.frameTime * s_TimeScale; } }
 
-		public static float unscaledDeltaTime { get { return Engine.frameTime; } }
-
 		public static float time { get { return s_Time; } }
-
-		public static float unscaledTime { get { return s_UnscaledTime; } }
 
 		/// <summary>Simulated real time: the sum of frame times, not the wall clock.</summary>
 		public static float realtimeSinceStartup { get { return s_UnscaledTime; } }
 
 		public static float timeSinceLevelLoad { get { return s_Time - s_LevelLoadTime; } }
-
-		public static int frameCount { get { return s_FrameCount; } }
 
 		internal static void Advance()
 		{

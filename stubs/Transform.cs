@@ -1,5 +1,5 @@
-// Stands in for UnityEngine.Transform: the hierarchy (parent, children, Find) and local/world position,
-// rotation and scale, where world = parent's world * local.
+// Stands in for UnityEngine.Transform: the hierarchy (parent, children, Find) and local/world position
+// and rotation, where world = parent's world * local (nothing is scaled).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -12,13 +12,12 @@ namespace UnityEngine
 		internal readonly List<Transform> m_Children = new List<Transform>();
 		Vector3 m_LocalPosition = Vector3.zero;
 		Quaternion m_LocalRotation = Quaternion.identity;
-		Vector3 m_LocalScale = Vector3.one;
 
 		internal Transform() { }
 
 		// ---- hierarchy ----
 
-		/// <summary>Setting the parent keeps the world position, rotation and scale.</summary>
+		/// <summary>Setting the parent keeps the world position and rotation.</summary>
 		public Transform parent
 		{
 			get { return m_Parent; }
@@ -41,7 +40,6 @@ namespace UnityEngine
 			}
 			Vector3 pos = position;
 			Quaternion rot = rotation;
-			Vector3 scale = lossyScale;
 			Engine.ChangeHierarchy(m_GameObject, () =>
 			{
 				if (!ReferenceEquals(m_Parent, null)) m_Parent.m_Children.RemoveAll(x => ReferenceEquals(x, this));
@@ -52,8 +50,6 @@ namespace UnityEngine
 			{
 				position = pos;
 				rotation = rot;
-				Vector3 ps = ReferenceEquals(m_Parent, null) ? Vector3.one : m_Parent.lossyScale;
-				m_LocalScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
 			}
 		}
 
@@ -101,8 +97,6 @@ namespace UnityEngine
 
 		public Quaternion localRotation { get { return m_LocalRotation; } set { m_LocalRotation = value.NormalizedOrIdentity(); } }
 
-		public Vector3 localScale { get { return m_LocalScale; } set { m_LocalScale = value; } }
-
 		public Vector3 localEulerAngles
 		{
 			get { return m_LocalRotation.eulerAngles; }
@@ -127,37 +121,21 @@ namespace UnityEngine
 			}
 		}
 
-		public Vector3 eulerAngles
-		{
-			get { return rotation.eulerAngles; }
-			set { rotation = Quaternion.Euler(value); }
-		}
-
-		public Vector3 lossyScale
-		{
-			get { return ReferenceEquals(m_Parent, null) ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale); }
-		}
+		public Vector3 eulerAngles { get { return rotation.eulerAngles; } }
 
 		public Vector3 forward { get { return rotation * Vector3.forward; } }
 
-		public Vector3 right { get { return rotation * Vector3.right; } }
-
-		public Vector3 up { get { return rotation * Vector3.up; } }
-
 		public Vector3 TransformPoint(Vector3 p)
 		{
-			Vector3 q = m_LocalPosition + m_LocalRotation * Vector3.Scale(m_LocalScale, p);
+			Vector3 q = m_LocalPosition + m_LocalRotation * p;
 			return ReferenceEquals(m_Parent, null) ? q : m_Parent.TransformPoint(q);
 		}
 
 		public Vector3 InverseTransformPoint(Vector3 p)
 		{
 			Vector3 q = ReferenceEquals(m_Parent, null) ? p : m_Parent.InverseTransformPoint(p);
-			q = Quaternion.Inverse(m_LocalRotation) * (q - m_LocalPosition);
-			return new Vector3(Div(q.x, m_LocalScale.x), Div(q.y, m_LocalScale.y), Div(q.z, m_LocalScale.z));
+			return Quaternion.Inverse(m_LocalRotation) * (q - m_LocalPosition);
 		}
-
-		static float Div(float a, float b) { return b == 0f ? 0f : a / b; }
 
 		// ---- rotating ----
 
@@ -173,23 +151,12 @@ namespace UnityEngine
 			Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo);
 		}
 
-		public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self)
-		{
-			Quaternion q = Quaternion.AngleAxis(angle, axis);
-			if (relativeTo == Space.Self) localRotation = m_LocalRotation * q;
-			else rotation = q * rotation;
-		}
-
-		public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
-
-		public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
-
-		/// <summary>Turns so that forward points at worldPosition; nothing happens when it is this position.</summary>
-		public void LookAt(Vector3 worldPosition, Vector3 worldUp)
+		/// <summary>Turns so that forward points at worldPosition (up towards world up); nothing happens when it is this position.</summary>
+		public void LookAt(Vector3 worldPosition)
 		{
 			Vector3 dir = worldPosition - position;
 			if (dir.sqrMagnitude < 1e-10f) return;
-			rotation = Quaternion.LookRotation(dir, worldUp);
+			rotation = Quaternion.LookRotation(dir, Vector3.up);
 		}
 	}
 }

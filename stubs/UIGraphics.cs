@@ -1,4 +1,4 @@
-// Stands in for the engine's UI graphics (UnityEngine.UI.Graphic, MaskableGraphic, Text, Image). Text is the
+// Stands in for the engine's UI graphics (UnityEngine.UI.Graphic, Text, Image). Text is the
 // player's screen here: when a frame is drawn, each shown Text whose text differs from what it last showed prints
 // "[<object name>] <text>" to the console.
 using System;
@@ -18,7 +18,7 @@ namespace UnityEngine.UI
 		float m_FadeElapsed;
 		bool m_FadeIgnoreTimeScale;
 
-		public virtual Color color
+		public Color color
 		{
 			get { return m_Color; }
 			set { m_Color = value; }
@@ -60,11 +60,7 @@ namespace UnityEngine.UI
 		}
 	}
 
-	public class MaskableGraphic : Graphic
-	{
-	}
-
-	public class Text : MaskableGraphic
+	public class Text : Graphic
 	{
 		[SerializeField] string m_Text = "";
 		// What this Text last put on the console ("" when it last showed nothing).
@@ -114,7 +110,7 @@ namespace UnityEngine.UI
 		}
 	}
 
-	public class Image : MaskableGraphic
+	public class Image : Graphic
 	{
 		public Sprite sprite;
 

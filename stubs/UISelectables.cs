@@ -1,4 +1,4 @@
-// Stands in for the engine's UI controls (UnityEngine.UI.Selectable, Button, Toggle, ToggleGroup, Slider).
+// Stands in for the engine's UI controls (UnityEngine.UI.Button, Toggle, ToggleGroup, Slider).
 // No pointer input reaches them: the host clicks through onClick.Invoke() or by setting isOn/value.
 using System;
 using System.Collections.Generic;
@@ -6,12 +6,7 @@ using UnityEngine.Events;
 
 namespace UnityEngine.UI
 {
-	public class Selectable : MonoBehaviour
-	{
-		public bool interactable = true;
-	}
-
-	public class Button : Selectable
+	public class Button : MonoBehaviour
 	{
 		[Serializable]
 		public class ButtonClickedEvent : UnityEvent
@@ -21,7 +16,7 @@ namespace UnityEngine.UI
 		public ButtonClickedEvent onClick = new ButtonClickedEvent();
 	}
 
-	public class Toggle : Selectable
+	public class Toggle : MonoBehaviour
 	{
 		[Serializable]
 		public class ToggleEvent : UnityEvent<bool>
@@ -94,6 +89,7 @@ namespace UnityEngine.UI
 			m_Toggles.Remove(toggle);
 		}
 
+		/// <summary>Turns every other toggle of the group off (all of them for null).</summary>
 		public void NotifyToggleOn(Toggle toggle)
 		{
 			bool allow = allowSwitchOff;
@@ -106,11 +102,6 @@ namespace UnityEngine.UI
 			allowSwitchOff = allow;
 		}
 
-		public bool AnyTogglesOn()
-		{
-			return m_Toggles.Exists(t => t.isOn);
-		}
-
 		internal bool AnyOtherToggleOn(Toggle toggle)
 		{
 			return m_Toggles.Exists(t => t != toggle && t.isOn);
@@ -118,15 +109,11 @@ namespace UnityEngine.UI
 
 		public void SetAllTogglesOff()
 		{
-			bool allow = allowSwitchOff;
-			allowSwitchOff = true;
-			foreach (Toggle t in m_Toggles.ToArray())
-				t.isOn = false;
-			allowSwitchOff = allow;
+			NotifyToggleOn(null);
 		}
 	}
 
-	public class Slider : Selectable
+	public class Slider : MonoBehaviour
 	{
 		[Serializable]
 		public class SliderEvent : UnityEvent<float>
@@ -138,12 +125,6 @@ namespace UnityEngine.UI
 		[SerializeField] float m_MinValue;
 		[SerializeField] float m_MaxValue = 1f;
 		[SerializeField] float m_Value;
-
-		public float minValue
-		{
-			get { return m_MinValue; }
-			set { m_MinValue = value; this.value = m_Value; }
-		}
 
 		public float maxValue
 		{

@@ -18,11 +18,6 @@ namespace UnityEngine.Events
 			m_Calls.Add(call);
 		}
 
-		public void RemoveListener(UnityAction call)
-		{
-			m_Calls.Remove(call);
-		}
-
 		public void RemoveAllListeners()
 		{
 			m_Calls.Clear();
@@ -43,11 +38,6 @@ namespace UnityEngine.Events
 		public void AddListener(UnityAction<T0> call)
 		{
 			m_Calls.Add(call);
-		}
-
-		public void RemoveListener(UnityAction<T0> call)
-		{
-			m_Calls.Remove(call);
 		}
 
 		public void RemoveAllListeners()
