@@ -42,16 +42,11 @@ public static class Program
 					case "--edition": edition = Choose(args[++i], "free", "paid"); break;
 					case "--frames": frames = int.Parse(args[++i]); break;
 					case "--mode":
-						string mode = Choose(args[++i], "single", "coop", "vs", "ai", "network");
-						settings.playMode = (ManagerGesture.GestureMode)Array.IndexOf(new[] { "single", "coop", "vs", "ai", "network" }, mode);
-						settings.isMultiplayer = mode == "network";
+						settings.playMode = (ManagerGesture.GestureMode)Index(args[++i], "single", "coop", "vs", "ai", "network");
+						settings.isMultiplayer = settings.IsOnlineGame();
 						break;
-					case "--difficulty":
-						settings.levelDifficulty = (ManagerGame.GameplayDifficulty)Array.IndexOf(new[] { "easy", "medium", "hard" }, Choose(args[++i], "easy", "medium", "hard"));
-						break;
-					case "--gender":
-						settings.teamGenderType = (TeamCustomizationData.TeamGenderType)Array.IndexOf(new[] { "male", "female", "mixed" }, Choose(args[++i], "male", "female", "mixed"));
-						break;
+					case "--difficulty": settings.levelDifficulty = (ManagerGame.GameplayDifficulty)Index(args[++i], "easy", "medium", "hard"); break;
+					case "--gender": settings.teamGenderType = (TeamCustomizationData.TeamGenderType)Index(args[++i], "male", "female", "mixed"); break;
 					case "--teamA": settings.chooseTeamA = Number(args[++i], 0, nations - 1); break;
 					case "--teamB": settings.chooseTeamB = Number(args[++i], 0, nations - 1); break;
 					case "--sets": settings.setCount = Number(args[++i], 1, 9); break;
@@ -121,13 +116,13 @@ public static class Program
 				// ManagerGame.Start sets doReplay to false, so the replay choice is written after it
 				if (replay) game.doReplay = true;
 				// the network session's part: the gameplay objects exist now
-				if (ManagerVolleyGame.instance().IsOnlineGame()) ManagerVolleyGame.instance().NotifyGameplayCreated();
+				if (settings.IsOnlineGame()) settings.NotifyGameplayCreated();
 			}
 
 			string now = SceneManager.GetActiveScene().name;
 			if (lastScene == "Game" && now == "Menu" && !stay)
 			{
-				Console.WriteLine("Back to the menu, page " + ManagerVolleyGame.instance().currentPage + ".");
+				Console.WriteLine("Back to the menu, page " + settings.currentPage + ".");
 				return 0;
 			}
 			lastScene = now;
@@ -216,6 +211,12 @@ public static class Program
 			if (a.Equals(value, StringComparison.OrdinalIgnoreCase)) return a;
 		}
 		throw new ArgumentException("'" + value + "' is not one of " + string.Join(", ", allowed));
+	}
+
+	/// <summary>The place of the allowed value among the allowed ones, in the order of its enum.</summary>
+	static int Index(string value, params string[] allowed)
+	{
+		return Array.IndexOf(allowed, Choose(value, allowed));
 	}
 
 	static int Number(string value, int min, int max)

@@ -74,17 +74,11 @@ public static class Scenes
 	/// </summary>
 	public static void PickTournamentMatch()
 	{
-		ManagerTournament tournament = ManagerTournament.singleton;
-		foreach (ManagerTournament.Play play in tournament.m_Plays)
-		{
-			if (play.m_PlayerTeam && play.m_Winner == PlayerTeam.TEAM_NONE && play.m_SquadIdA == tournament.m_PlayerTeam)
-			{
-				ManagerVolleyGame.instance().levelMode = ManagerGame.GameplayMode.GAMEPLAY_ARCADE;
-				ManagerVolleyGame.instance().chooseTeamA = play.m_SquadIdA;
-				ManagerVolleyGame.instance().chooseTeamB = play.m_SquadIdB;
-				return;
-			}
-		}
+		ManagerTournament.Play play = ManagerTournament.singleton.GetPlayerPlay();
+		if (play == null) return;
+		ManagerVolleyGame.instance().levelMode = ManagerGame.GameplayMode.GAMEPLAY_ARCADE;
+		ManagerVolleyGame.instance().chooseTeamA = play.m_SquadIdA;
+		ManagerVolleyGame.instance().chooseTeamB = play.m_SquadIdB;
 	}
 
 	// ------------------------------------------------------------------ Game
@@ -283,10 +277,7 @@ public static class Scenes
 	/// <summary>A hidden prompt: Button and Image, child 0 the timing Image, child 1 the text a player reads.</summary>
 	static GameObject PromptButton(string name, GameObject parent, string prompt)
 	{
-		GameObject button = Panel(name, parent, false);
-		button.AddComponent<Image>();
-		button.AddComponent<Button>();
-		Child("Quadrant", button, Vector3.zero).AddComponent<Image>();
+		GameObject button = Tappable(Panel(name, parent, false));
 		Label("Prompt", button, prompt);
 		return button;
 	}
@@ -300,22 +291,23 @@ public static class Scenes
 		GameObject panel = Panel(name, parent, false);
 		if (type == 0)
 		{
-			for (int i = 1; i <= 2; i++)
-			{
-				GameObject tap = Child(name + "Tap" + i, panel, Vector3.zero);
-				tap.AddComponent<Image>();
-				tap.AddComponent<Button>();
-				Child("Quadrant", tap, Vector3.zero).AddComponent<Image>();
-			}
+			for (int i = 1; i <= 2; i++) Tappable(Child(name + "Tap" + i, panel, Vector3.zero));
 			Label("Prompt", panel, prompt);
 		}
 		else
 		{
-			panel.AddComponent<Image>();
-			panel.AddComponent<Button>();
-			Child("Quadrant", panel, Vector3.zero).AddComponent<Image>();
+			Tappable(panel);
 		}
 		return panel;
+	}
+
+	/// <summary>A Button with its Image and the timing Image as child "Quadrant".</summary>
+	static GameObject Tappable(GameObject go)
+	{
+		go.AddComponent<Image>();
+		go.AddComponent<Button>();
+		Child("Quadrant", go, Vector3.zero).AddComponent<Image>();
+		return go;
 	}
 
 	// ------------------------------------------------------------------ Menu

@@ -97,15 +97,24 @@ public class ManagerTournament
     /// </summary>
     public bool IsTournamentFinished()
     {
+        Play play = GetPlayerPlay();
+        return play != null && play.m_Stage == 1;
+    }
+
+    /// <summary>
+    /// The player's next undecided play, null when there is none.
+    /// </summary>
+    public Play GetPlayerPlay()
+    {
         for (int i = 0; i < m_Plays.Count; ++i)
         {
             Play play = m_Plays[i];
             if (play.m_PlayerTeam && play.m_Winner == PlayerTeam.TEAM_NONE && play.m_SquadIdA == m_PlayerTeam)
             {
-                return play.m_Stage == 1;
+                return play;
             }
         }
-        return false;
+        return null;
     }
 
     private Play NewPlay(int stage, int squadA, int squadB, bool playerTeam)

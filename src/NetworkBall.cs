@@ -11,13 +11,14 @@ public class NetworkBall : Ball
 
     public void AllowServeMode()
     {
-        serveAllowed = true;
-
         if (servePending)
         {
             servePending = false;
-            serveAllowed = false;
             base.SetServe();
+        }
+        else
+        {
+            serveAllowed = true;
         }
     }
 

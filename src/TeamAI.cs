@@ -141,21 +141,14 @@ public class TeamAI
 
             case TeamState.POINT_WIN:
             case TeamState.MATCH_WIN:
-                ResetRally();
-                foreach (PlayerAI p in players)
-                {
-                    p.positionTarget = p.positionCurrent;
-                    p.SetState(PlayerAI.PlayerState.WIN);
-                }
-                break;
-
             case TeamState.POINT_LOSE:
             case TeamState.MATCH_LOSE:
+                bool won = (_state == TeamState.POINT_WIN || _state == TeamState.MATCH_WIN);
                 ResetRally();
                 foreach (PlayerAI p in players)
                 {
                     p.positionTarget = p.positionCurrent;
-                    p.SetState(PlayerAI.PlayerState.LOSE);
+                    p.SetState(won ? PlayerAI.PlayerState.WIN : PlayerAI.PlayerState.LOSE);
                 }
                 break;
         }
