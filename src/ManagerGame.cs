@@ -400,6 +400,7 @@ public class ManagerGame : NetworkBehaviour {
         // fps each gives 3600 / 60 = 60, an interval of 1/60 s.
         float fps = fpsAccum / (float)(fpsFrames - fpsFramesSkip);
         EZReplayManager.setRecordingInterval(1f / fps);
+        managerEvents.replayFrameTime = Time.timeScale / fps;
         fpsFrames = 0;
         fpsAccum = 0f;
     }

@@ -21,10 +21,10 @@ public class ManagerGameEvents
     public const float REPLAY_LEAD_TIME = 3.0f;
 
     /// <summary>
-    /// Seconds between two recorded replay frames: ManagerGame sets the recording interval to one
-    /// frame of the measured frame rate, which is 1/60 s at the game's 60 frames per second.
+    /// Seconds of play in one recorded replay frame: ManagerGame sets it with the recording
+    /// interval (one frame of the measured frame rate) times the game speed of the rally.
     /// </summary>
-    public const float REPLAY_FRAME_TIME = 1.0f / 60.0f;
+    public float replayFrameTime;
 
     protected List<Events> events = new List<Events>();
     protected List<float> times = new List<float>();
@@ -60,7 +60,7 @@ public class ManagerGameEvents
         }
 
         time = start;
-        frame = Mathf.RoundToInt(start / REPLAY_FRAME_TIME);
+        frame = Mathf.RoundToInt(start / replayFrameTime);
         return true;
     }
 }

@@ -99,10 +99,11 @@ public class MouseGameInput : GameInput {
 		} else if (Input.GetButton("Resume")) {
 			return InputManager.GestureAction.RESUME;
 		} else if (player == 0) {
-			// Only player 0 has gameplay buttons; Set returns no pose.
+			// Only player 0 has gameplay buttons; Set gives the BLOCK pose, which the set prompt matches.
 			if (Input.GetButton("Bump")) {
 				return InputManager.GestureAction.UNDERARM;
 			} else if (Input.GetButton("Set")) {
+				return InputManager.GestureAction.BLOCK;
 			} else if (Input.GetButton("Block")) {
 				return InputManager.GestureAction.BLOCK;
 			} else if (Input.GetButton("Spike")) {

@@ -392,6 +392,8 @@ public class TeamAI
             {
                 blockPending = true;
                 receiver = blocker.other;
+                // the block prompt shows once the spike flies, so its window is the time to the net
+                RequestPrompt(game.managerGesture.m_Block, blocker);
             }
             else
             {
@@ -444,8 +446,6 @@ public class TeamAI
             blocker.positionTarget = new Vector3(teamSign * BLOCK_X, 0f, _vAttackPoint.z);
             blocker.SetState(PlayerAI.PlayerState.BLOCK);
             blocker.other.positionTarget = new Vector3(teamSign * BASE_X, 0f, -_vAttackPoint.z * 0.5f);
-
-            RequestPrompt(game.managerGesture.m_Block, blocker);
         }
         else
         {

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// While recording, every `interval` seconds of scaled time (checked once a frame) it samples the world
+/// While recording, every `interval` seconds of real time (checked once a frame) it samples the world
 /// position, rotation and activeSelf of each marked object and of all its children. Playback shows one
 /// recorded sample per frame (the game sets the interval to its own frame time, so this is real speed),
 /// after saving the live state, which is put back when playback stops or runs off the end.
@@ -218,11 +218,11 @@ public static class EZReplayManager
 	{
 		if (recording)
 		{
-			sinceLastSample += Time.deltaTime;
+			sinceLastSample += Engine.frameTime;
 			if (sinceLastSample >= interval)
 			{
 				frames.Add(TakeSample());
-				sinceLastSample = 0f;
+				sinceLastSample -= interval;
 			}
 		}
 		else if (mode == Mode.PLAYBACK && !paused)

@@ -58,7 +58,7 @@ public class InputTests
 		Assert.Equal(InputManager.GestureAction.UNDERARM, PoseWith(0, KeyCode.A));
 		Assert.Equal(InputManager.GestureAction.RESUME, PoseWith(0, KeyCode.A, KeyCode.R));
 		Assert.Equal(InputManager.GestureAction.EXIT, PoseWith(0, KeyCode.A, KeyCode.R, KeyCode.Escape));
-		Assert.Equal(InputManager.GestureAction.NO_POSE, PoseWith(0, KeyCode.W));
+		Assert.Equal(InputManager.GestureAction.BLOCK, PoseWith(0, KeyCode.W));
 		Assert.Equal(InputManager.GestureAction.NO_POSE, PoseWith(1, KeyCode.Escape));
 
 		Assert.False(InputManager.SetRequiredPlayersNum(0));

@@ -6,6 +6,7 @@ public class ManagerGameEventsTests
     public void ReplayStartsALeadBeforeTheLastEventAndNotBeforeTheServe()
     {
         ManagerGameEvents events = new ManagerGameEvents();
+        events.replayFrameTime = 1.4f / 60f;
         int frame = -1;
         float time = 99f;
 
@@ -16,7 +17,7 @@ public class ManagerGameEventsTests
         events.Save(ManagerGameEvents.Events.POINT_TEAM_A, 5.0f);
         Assert.True(events.GetMostInterestingTime(ref frame, ref time));
         Assert.Equal(2.0f, time, 3);  // 3 s before the point at 5 s
-        Assert.Equal(120, frame);     // 2 s at 60 recorded frames a second
+        Assert.Equal(86, frame);      // 2 s at 1.4/60 s of play a recorded frame
 
         events.Reset();
         events.Save(ManagerGameEvents.Events.POINT_TEAM_B, 1.0f);

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -35,14 +37,29 @@ public class MatchPathTests
 	{
 		Play.Fresh();
 		Random.InitState(7);
+		ManagerVolleyGame.instance().gameSpeedIndex = 3;
 		ManagerGame g = Open(Mode.MODE_AI, 3);
 		g.doReplay = true;
 		// no aces or serve faults, so every point has a rally to replay
 		foreach (TeamAI t in g.managerAI.teams) t.successChance = new[] { 1f, 1f, 1f };
-		Assert.True(Play.Until(() => g.stateCurrent == GS.STATE_POINT_SET, 30000));
+		// the ball's place at each time of the last rally, as the player saw it
+		List<KeyValuePair<float, Vector3>> seen = new List<KeyValuePair<float, Vector3>>();
+		Assert.True(Play.Until(() =>
+		{
+			if (g.stateCurrent == GS.STATE_GAME)
+			{
+				if (seen.Count > 0 && g.setTime < seen[seen.Count - 1].Key) seen.Clear();
+				seen.Add(new KeyValuePair<float, Vector3>(g.setTime, g.ball.transform.position));
+			}
+			return g.stateCurrent == GS.STATE_POINT_SET;
+		}, 30000));
 		Assert.True(Play.Until(() => EZReplayManager.getCurrentMode() == 1, 400));
 		Assert.Equal(GS.STATE_REPLAY, g.stateCurrent);
 		Vector3 at = g.ball.transform.position;
+		// at speed 1.4 the replay starts where the ball was at the start time it was given
+		KeyValuePair<float, Vector3> start = seen.OrderBy(p => Mathf.Abs(p.Key - g.setTime)).First();
+		Assert.True(start.Key > 1f);
+		Assert.True(Vector3.Distance(start.Value, at) < 1f);
 		Play.Frames(40);
 		Assert.NotEqual(at, g.ball.transform.position);
 		Assert.False(g.cameraMain.activeSelf);

@@ -114,6 +114,24 @@ public class MatchTests
 	}
 
 	[Fact]
+	public void BlockPromptShowsWithTheSpikeAndIsJudgedInItsWindow()
+	{
+		ManagerGame g = Open(Mode.MODE_SINGLE, 1, 15, ManagerGame.GameplayDifficulty.HARD);
+		ManagerGesture mg = g.managerGesture;
+		g.doBlocks = true;
+		g.managerAI.teams[1].successChance = new[] { 1f, 1f, 1f };
+		Assert.True(Play.Until(() => mg.m_Serve.actionState1.valid, 1500));
+		Play.Tap(KeyCode.Space, 32);
+		Assert.True(Play.Until(() => mg.buttonBlock.activeSelf, 1500));
+		Assert.Equal(Ball.BallHitMode.ATTACK, g.ball.GetHitMode());
+		Assert.True(mg.m_Block.timeUntilFailAction > 0f && g.ball.GetTimeToMidpoint() > 0f);
+		Play.Tap(KeyCode.S, 1);
+		Assert.True(mg.m_Block.actionState1.successBest);
+		Assert.True(Play.Until(() => g.ball.GetHitMode() == Ball.BallHitMode.BLOCK, 120));
+		Assert.Same(g.managerAI.teams[0], g.ball.GetLastHitter().team);
+	}
+
+	[Fact]
 	public void ThirdTouchGoesOverTheNet()
 	{
 		ManagerGame g = Open(Mode.MODE_AI, 1, 15);
