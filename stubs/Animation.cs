@@ -1,5 +1,5 @@
 // Stands in for the engine's legacy animation component (UnityEngine.Animation, AnimationState):
-// no skeleton is posed; each state keeps its clock, speed, weight and playing flag as the engine would.
+// no skeleton is posed and no clip runs; each state keeps its name and speed.
 using System.Collections;
 using System.Collections.Generic;
 
@@ -10,20 +10,11 @@ namespace UnityEngine
 	{
 		public string name;
 		public float speed = 1f;
-		public float time;
-		public float length = 1f;
-		public bool enabled;
-		public float weight;
-
-		// CrossFade target: the weight moves towards fadeTarget at fadeRate per second; a state faded
-		// to zero stops.
-		internal float fadeTarget = 1f;
-		internal float fadeRate;
 	}
 
 	/// <summary>
-	/// States are made on demand by name, so any clip name works. Playing states advance by
-	/// Time.deltaTime * speed each frame and stop (and rewind) at their end.
+	/// States are made on demand by name, so any clip name works. Nothing plays, so playing, fading,
+	/// stopping and rewinding change no state.
 	/// </summary>
 	public class Animation : MonoBehaviour, IEnumerable
 	{
@@ -49,93 +40,22 @@ namespace UnityEngine
 			return new List<AnimationState>(m_States).GetEnumerator();
 		}
 
-		/// <summary>Plays the default (first) clip.</summary>
+		/// <summary>Plays the default (first) clip; false when there is none.</summary>
 		public bool Play()
 		{
-			if (m_States.Count == 0)
-				return false;
-			return Play(m_States[0].name);
+			return m_States.Count > 0;
 		}
 
-		/// <summary>Plays the named clip and stops the others; a clip already playing goes on from its time.</summary>
-		public bool Play(string name)
-		{
-			AnimationState state = this[name];
-			foreach (AnimationState s in m_States)
-			{
-				if (s != state)
-					StopState(s);
-			}
-			state.enabled = true;
-			state.weight = 1f;
-			state.fadeTarget = 1f;
-			state.fadeRate = 0f;
-			return true;
-		}
-
-		/// <summary>Fades the named clip in and the others out over fadeLength (0.3) seconds.</summary>
 		public void CrossFade(string name)
 		{
-			const float fadeLength = 0.3f;
-			AnimationState state = this[name];
-			foreach (AnimationState s in m_States)
-			{
-				if (s == state || !s.enabled)
-					continue;
-				s.fadeTarget = 0f;
-				s.fadeRate = 1f / fadeLength;
-			}
-			state.enabled = true;
-			state.fadeTarget = 1f;
-			state.fadeRate = 1f / fadeLength;
 		}
 
 		public void Stop()
 		{
-			foreach (AnimationState s in m_States)
-				StopState(s);
 		}
 
 		public void Rewind(string name)
 		{
-			this[name].time = 0f;
-		}
-
-		static void StopState(AnimationState s)
-		{
-			s.enabled = false;
-			s.weight = 0f;
-			s.time = 0f;
-			s.fadeRate = 0f;
-		}
-
-		void Update()
-		{
-			float dt = Time.deltaTime;
-			foreach (AnimationState s in m_States)
-			{
-				if (!s.enabled)
-					continue;
-
-				if (s.fadeRate > 0f)
-				{
-					float step = s.fadeRate * dt;
-					s.weight = s.weight < s.fadeTarget ? System.Math.Min(s.weight + step, s.fadeTarget) : System.Math.Max(s.weight - step, s.fadeTarget);
-					if (s.weight == s.fadeTarget)
-					{
-						s.fadeRate = 0f;
-						if (s.fadeTarget <= 0f)
-						{
-							StopState(s);
-							continue;
-						}
-					}
-				}
-
-				s.time += dt * s.speed;
-				if (s.length > 0f && (s.time >= s.length || s.time < 0f))
-					StopState(s);
-			}
 		}
 	}
 }

@@ -1,6 +1,6 @@
 // Stands in for UnityEngine.Input: keys, named buttons and the mouse as the host presses them. Named
 // buttons come from InputButtons.txt next to the binaries (lines `Name=KeyCodeName`).
-// Host calls (not Unity API): PressKey, ReleaseKey, PressMouse, ReleaseMouse, SetMousePosition.
+// Host calls (not Unity API): PressKey, ReleaseKey, SetMousePosition.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -22,10 +22,6 @@ namespace UnityEngine
 		public static void PressKey(KeyCode key) { s_Held.Add(key); s_Tapped.Add(key); }
 
 		public static void ReleaseKey(KeyCode key) { s_Held.Remove(key); }
-
-		public static void PressMouse(int button) { PressKey(KeyCode.Mouse0 + button); }
-
-		public static void ReleaseMouse(int button) { ReleaseKey(KeyCode.Mouse0 + button); }
 
 		public static void SetMousePosition(Vector3 position) { s_MousePosition = position; }
 

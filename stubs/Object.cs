@@ -44,28 +44,9 @@ namespace UnityEngine
 			return Cloner.Instantiate(original, false, Vector3.zero, Quaternion.identity);
 		}
 
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-		{
-			return Cloner.Instantiate(original, true, position, rotation);
-		}
-
-		public static T Instantiate<T>(T original) where T : Object
-		{
-			return (T)Cloner.Instantiate(original, false, Vector3.zero, Quaternion.identity);
-		}
-
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
 		{
 			return (T)Cloner.Instantiate(original, true, position, rotation);
-		}
-
-		internal Object CloneShallow()
-		{
-			Object o = (Object)MemberwiseClone();
-			o.m_InstanceId = ++s_NextId;
-			o.m_Destroyed = false;
-			o.m_Name = m_Name + "(Clone)";
-			return o;
 		}
 
 		// ---- Destroy ----

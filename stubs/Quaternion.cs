@@ -1,7 +1,6 @@
 // Stands in for UnityEngine.Quaternion. Euler angles follow the engine: rotation = Ry * Rx * Rz (applied
 // z, then x, then y) and eulerAngles come back in 0..360.
 using System;
-using System.Globalization;
 using Matrix4x4 = System.Numerics.Matrix4x4;
 using NQ = System.Numerics.Quaternion;
 
@@ -106,8 +105,6 @@ namespace UnityEngine
 
 		public static Quaternion Inverse(Quaternion q) { return FromN(NQ.Inverse(q.ToN())); }
 
-		static float Dot(Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
-
 		/// <summary>Unit quaternion; the zero quaternion (as from `new Quaternion()`) becomes identity.</summary>
 		internal Quaternion NormalizedOrIdentity()
 		{
@@ -135,18 +132,6 @@ namespace UnityEngine
 				(1f - (yy + zz)) * v.x + (xy - wz) * v.y + (xz + wy) * v.z,
 				(xy + wz) * v.x + (1f - (xx + zz)) * v.y + (yz - wx) * v.z,
 				(xz - wy) * v.x + (yz + wx) * v.y + (1f - (xx + yy)) * v.z);
-		}
-
-		public static bool operator ==(Quaternion a, Quaternion b) { return Dot(a, b) > 0.999999f; }
-		public static bool operator !=(Quaternion a, Quaternion b) { return !(a == b); }
-
-		public override bool Equals(object other) { return other is Quaternion q && x.Equals(q.x) && y.Equals(q.y) && z.Equals(q.z) && w.Equals(q.w); }
-
-		public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1); }
-
-		public override string ToString()
-		{
-			return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w);
 		}
 	}
 }

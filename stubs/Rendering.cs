@@ -31,9 +31,8 @@ namespace UnityEngine
 		public bool enabled = true;
 
 		[SerializeField] Material[] m_Materials = new Material[] { new Material { name = "Default-Material" } };
-		// The renderer whose own instances m_Materials holds (not serialized: a copy made by Instantiate
-		// shares the original's materials until its first read of `materials` makes its own).
-		Renderer m_InstancedBy;
+		// Whether m_Materials holds this renderer's own instances (the first read of `materials` makes them).
+		bool m_Instanced;
 
 		Material[] Slots
 		{
@@ -56,7 +55,7 @@ namespace UnityEngine
 		{
 			get
 			{
-				if (m_InstancedBy != this)
+				if (!m_Instanced)
 					materials = Slots;
 				return (Material[])m_Materials.Clone();
 			}
@@ -66,7 +65,7 @@ namespace UnityEngine
 				for (int i = 0; i < own.Length; i++)
 					own[i] = Instance(value[i]);
 				m_Materials = own;
-				m_InstancedBy = this;
+				m_Instanced = true;
 			}
 		}
 
@@ -93,7 +92,7 @@ namespace UnityEngine
 			set
 			{
 				m_Materials = value == null ? new Material[0] : (Material[])value.Clone();
-				m_InstancedBy = null;
+				m_Instanced = false;
 			}
 		}
 	}

@@ -1,7 +1,7 @@
 // Stands in for UnityEngine.Resources and UnityEngine.TextAsset. Prefabs are registered by the host
 // (RegisterPrefab); text assets are read from Resources/<path>.txt next to the binaries; art that the
-// stand-in does not have (textures, sprites, materials, audio clips) loads as a blank placeholder named
-// after the path's last part.
+// stand-in does not have (textures, sprites, materials, audio clips) loads, when asked for by its type, as
+// a blank placeholder of that type named after the path's last part.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -51,14 +51,10 @@ namespace UnityEngine
 				if (File.Exists(file)) return Cached(path, typeof(TextAsset), () => new TextAsset(File.ReadAllText(file)));
 				if (type == typeof(TextAsset)) return null;
 			}
-			// An untyped load of art the stand-in lacks: a texture when the path says so, else nothing (a missing prefab).
-			if (type == typeof(Object)) type = path.IndexOf("texture", StringComparison.OrdinalIgnoreCase) >= 0 ? typeof(Texture2D) : null;
-			if (type == null || typeof(GameObject).IsAssignableFrom(type) || typeof(Component).IsAssignableFrom(type)) return null;
-			if (type.IsAbstract || type.GetConstructor(Type.EmptyTypes) == null)
-			{
-				if (!type.IsAssignableFrom(typeof(Texture2D))) return null;
-				type = typeof(Texture2D);
-			}
+			// An untyped load finds nothing more (a missing prefab); a load of texture type gets a Texture2D.
+			if (type == typeof(Object) || typeof(GameObject).IsAssignableFrom(type) || typeof(Component).IsAssignableFrom(type)) return null;
+			if (type.IsAssignableFrom(typeof(Texture2D))) type = typeof(Texture2D);
+			else if (type.IsAbstract || type.GetConstructor(Type.EmptyTypes) == null) return null;
 			return Cached(path, type, () =>
 			{
 				Object o = (Object)Activator.CreateInstance(type);

@@ -1,6 +1,5 @@
 // Stands in for the engine's serializer: what a new component's serialized fields hold (null [Serializable]
-// classes, lists, arrays and strings are filled in, as the engine does when it loads a component), and the
-// field-by-field copy that Instantiate makes of a live object.
+// classes, lists, arrays and strings are filled in, as the engine does when it loads a component).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -92,49 +91,6 @@ namespace UnityEngine
 				if (list[i] == null) list[i] = Activator.CreateInstance(element, true);
 				Fill(list[i], depth + 1, stack);
 			}
-		}
-
-		/// <summary>Copies the serialized fields of `from` into `to`; references to objects in `map` are redirected to their copies.</summary>
-		internal static void CopyFields(object from, object to, Dictionary<Object, Object> map)
-		{
-			foreach (FieldInfo f in SerializedFields(from.GetType()))
-			{
-				f.SetValue(to, CopyValue(f.GetValue(from), map, 0));
-			}
-		}
-
-		static object CopyValue(object value, Dictionary<Object, Object> map, int depth)
-		{
-			if (value == null) return null;
-			Object uo = value as Object;
-			if (!ReferenceEquals(uo, null))
-			{
-				Object copy;
-				return map.TryGetValue(uo, out copy) ? copy : uo;
-			}
-			Type t = value.GetType();
-			if (depth > MaxDepth) return value;
-			if (t.IsArray && t.GetArrayRank() == 1)
-			{
-				Array src = (Array)value;
-				Array dst = Array.CreateInstance(t.GetElementType(), src.Length);
-				for (int i = 0; i < src.Length; i++) dst.SetValue(CopyValue(src.GetValue(i), map, depth + 1), i);
-				return dst;
-			}
-			if (ListElement(t) != null)
-			{
-				IList src = (IList)value;
-				IList dst = (IList)Activator.CreateInstance(t);
-				foreach (object o in src) dst.Add(CopyValue(o, map, depth + 1));
-				return dst;
-			}
-			if (IsInlineClass(t))
-			{
-				object dst = Activator.CreateInstance(t, true);
-				foreach (FieldInfo f in SerializedFields(t)) f.SetValue(dst, CopyValue(f.GetValue(value), map, depth + 1));
-				return dst;
-			}
-			return value;
 		}
 	}
 }

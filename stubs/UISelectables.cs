@@ -115,13 +115,6 @@ namespace UnityEngine.UI
 
 	public class Slider : MonoBehaviour
 	{
-		[Serializable]
-		public class SliderEvent : UnityEvent<float>
-		{
-		}
-
-		public SliderEvent onValueChanged = new SliderEvent();
-
 		[SerializeField] float m_MinValue;
 		[SerializeField] float m_MaxValue = 1f;
 		[SerializeField] float m_Value;
@@ -132,18 +125,11 @@ namespace UnityEngine.UI
 			set { m_MaxValue = value; this.value = m_Value; }
 		}
 
-		/// <summary>Clamped to minValue..maxValue; invokes onValueChanged when it changes.</summary>
+		/// <summary>Clamped to minValue..maxValue.</summary>
 		public float value
 		{
 			get { return m_Value; }
-			set
-			{
-				float v = Math.Clamp(value, Math.Min(m_MinValue, m_MaxValue), Math.Max(m_MinValue, m_MaxValue));
-				if (v == m_Value)
-					return;
-				m_Value = v;
-				onValueChanged.Invoke(v);
-			}
+			set { m_Value = Math.Clamp(value, Math.Min(m_MinValue, m_MaxValue), Math.Max(m_MinValue, m_MaxValue)); }
 		}
 	}
 }
