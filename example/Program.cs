@@ -71,7 +71,7 @@ public static class Program
 		if (tournament)
 		{
 			ManagerTournament.singleton.StartTournament(settings.chooseTeamA, nations);
-			Scenes.PickTournamentMatch();
+			ManagerTournament.singleton.PickPlayerMatch();
 		}
 
 		Scenes.Register();

@@ -68,19 +68,6 @@ public static class Scenes
 		return false;
 	}
 
-	/// <summary>
-	/// What the menu does before a tournament match: the player's squad plays its next undecided play
-	/// of the bracket (ManagerTournament), as team A against that play's other squad.
-	/// </summary>
-	public static void PickTournamentMatch()
-	{
-		ManagerTournament.Play play = ManagerTournament.singleton.GetPlayerPlay();
-		if (play == null) return;
-		ManagerVolleyGame.instance().levelMode = ManagerGame.GameplayMode.GAMEPLAY_ARCADE;
-		ManagerVolleyGame.instance().chooseTeamA = play.m_SquadIdA;
-		ManagerVolleyGame.instance().chooseTeamB = play.m_SquadIdB;
-	}
-
 	// ------------------------------------------------------------------ Game
 
 	/// <summary>
@@ -91,6 +78,8 @@ public static class Scenes
 	{
 		bool network = ManagerVolleyGame.instance().IsOnlineGame();
 		BuildInputManager();
+		// the player comes back from a match to the menu, which is not a new launch of the game
+		new GameObject("FreeVersionAdSupress").AddComponent<FreeVersionAdSupress>();
 
 		// ---- Canvas: ManagerGUI, its panels and texts, power bars, prompt buttons
 		GameObject canvas = new GameObject("Canvas");
@@ -319,7 +308,7 @@ public static class Scenes
 		GameObject canvas = new GameObject("Canvas");
 		Btn("Play", canvas, () =>
 		{
-			if (ManagerTournament.singleton.m_PlayerTeam >= 0) PickTournamentMatch();
+			ManagerTournament.singleton.PickPlayerMatch();
 			SceneManager.LoadScene("Game");
 		});
 
@@ -370,6 +359,8 @@ public static class Scenes
 	/// </summary>
 	public static void BuildCustomization()
 	{
+		// a visit to the customization screen starts the count of launches to the next ad afresh
+		new GameObject("FreeVersionAdModuleReset").AddComponent<FreeVersionAdModuleReset>();
 		GameObject locators = new GameObject("Locators");
 		GameObject cam = new GameObject("Main Camera");
 		cam.tag = "MainCamera";

@@ -38,7 +38,6 @@ public class Ball : MonoBehaviour
     protected bool flying = false;
     protected bool ignoreBall = false;
     protected bool playable = false;
-    protected bool serveMode = false;   // set up for the serve, until the serve is hit
 
     protected PlayerAI lastHitter = null;
     protected BallHitMode hitMode = BallHitMode.SERVE;
@@ -245,7 +244,6 @@ public class Ball : MonoBehaviour
     /// </summary>
     public virtual void SetServe()
     {
-        serveMode = true;
         inGame = false;
         flying = false;
         playable = false;
@@ -265,12 +263,6 @@ public class Ball : MonoBehaviour
         flying = false;
         transform.position = _vPosition;
         inGame = _bInGame;
-        serveMode = serveMode && !_bInGame;
-    }
-
-    public bool IsServeMode()
-    {
-        return serveMode;
     }
 
     public bool IsInGame()

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Text;
 
 /// <summary>
-/// Keeps the menu's progress between launches. One instance lives for the whole run.
+/// Saves the menu's progress to PlayerPrefs when a match ends. One instance lives for the whole run.
 /// </summary>
 public class ManagerMenu
 {

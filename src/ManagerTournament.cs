@@ -102,6 +102,24 @@ public class ManagerTournament
     }
 
     /// <summary>
+    /// What the menu does before a match: while a tournament runs, the player's squad plays its next
+    /// undecided play of the bracket, as team A against that play's other squad. Otherwise the
+    /// player's choices stay.
+    /// </summary>
+    public void PickPlayerMatch()
+    {
+        Play play = m_PlayerTeam >= 0 ? GetPlayerPlay() : null;
+        if (play == null)
+        {
+            return;
+        }
+        ManagerVolleyGame settings = ManagerVolleyGame.instance();
+        settings.levelMode = ManagerGame.GameplayMode.GAMEPLAY_ARCADE;
+        settings.chooseTeamA = play.m_SquadIdA;
+        settings.chooseTeamB = play.m_SquadIdB;
+    }
+
+    /// <summary>
     /// The player's next undecided play, null when there is none.
     /// </summary>
     public Play GetPlayerPlay()

@@ -7,19 +7,10 @@ using UnityEngine;
 public class NetworkBall : Ball
 {
     protected bool serveAllowed = false;
-    protected bool servePending = false;
 
     public void AllowServeMode()
     {
-        if (servePending)
-        {
-            servePending = false;
-            base.SetServe();
-        }
-        else
-        {
-            serveAllowed = true;
-        }
+        serveAllowed = true;
     }
 
     public override void SetServe()
@@ -28,10 +19,6 @@ public class NetworkBall : Ball
         {
             serveAllowed = false;
             base.SetServe();
-        }
-        else
-        {
-            servePending = true;
         }
     }
 }

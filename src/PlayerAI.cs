@@ -42,7 +42,6 @@ public class PlayerAI : MonoBehaviour
     public Vector3 positionTarget;
     public float speed = 8.0f;              // units per second
 
-    protected string meshType = "";
     protected Animation characterAnimation = null;
     protected Transform handLeft = null;
 
@@ -97,7 +96,6 @@ public class PlayerAI : MonoBehaviour
 
     public void SetMeshType(string _type)
     {
-        meshType = _type;
     }
 
     /// <summary>

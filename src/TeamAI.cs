@@ -222,12 +222,6 @@ public class TeamAI
 
         game.BallServiceUpdate(0);
 
-        // a network ball is set up for the serve only once the session allows it
-        if (!game.ball.IsServeMode())
-        {
-            return;
-        }
-
         if (useGestures)
         {
             // the serve is played when the prompt is answered

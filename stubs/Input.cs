@@ -1,6 +1,6 @@
 // Stands in for UnityEngine.Input: keys, named buttons and the mouse as the host presses them. Named
 // buttons come from InputButtons.txt next to the binaries (lines `Name=KeyCodeName`).
-// Host calls (not Unity API): PressKey, ReleaseKey, SetMousePosition.
+// Host calls (not Unity API): PressKey, ReleaseKey.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -14,7 +14,6 @@ namespace UnityEngine
 		static HashSet<KeyCode> s_Current = new HashSet<KeyCode>();			// seen down this frame
 		static HashSet<KeyCode> s_Previous = new HashSet<KeyCode>();			// seen down last frame
 		static Dictionary<string, KeyCode> s_Buttons;
-		static Vector3 s_MousePosition;
 
 		// ---- host ----
 
@@ -22,8 +21,6 @@ namespace UnityEngine
 		public static void PressKey(KeyCode key) { s_Held.Add(key); s_Tapped.Add(key); }
 
 		public static void ReleaseKey(KeyCode key) { s_Held.Remove(key); }
-
-		public static void SetMousePosition(Vector3 position) { s_MousePosition = position; }
 
 		internal static void FrameUpdate()
 		{
@@ -39,7 +36,6 @@ namespace UnityEngine
 			s_Tapped.Clear();
 			s_Current = new HashSet<KeyCode>();
 			s_Previous = new HashSet<KeyCode>();
-			s_MousePosition = Vector3.zero;
 		}
 
 		// ---- keys ----
@@ -94,7 +90,7 @@ namespace UnityEngine
 
 		public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
 
-		/// <summary>Pixels, origin bottom-left.</summary>
-		public static Vector3 mousePosition { get { return s_MousePosition; } }
+		/// <summary>Pixels, origin bottom-left; no pointer moves, so always the corner.</summary>
+		public static Vector3 mousePosition { get { return Vector3.zero; } }
 	}
 }

@@ -91,11 +91,5 @@ namespace UnityEngine
 			object v;
 			return Values.TryGetValue(key, out v) && v is int i ? i : defaultValue;
 		}
-
-		public static string GetString(string key, string defaultValue = "")
-		{
-			object v;
-			return Values.TryGetValue(key, out v) && v is string s ? s : defaultValue;
-		}
 	}
 }

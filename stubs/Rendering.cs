@@ -1,6 +1,5 @@
 // Stands in for the engine's rendering types (UnityEngine.Camera, Renderer, MeshRenderer, SkinnedMeshRenderer,
 // Material, Texture, Texture2D, Sprite, Light). Nothing is drawn; they keep the state the game reads back.
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -105,11 +104,9 @@ namespace UnityEngine
 	{
 	}
 
+	/// <summary>Nothing reads a texture, colour or offset back, so none is kept.</summary>
 	public class Material : Object
 	{
-		readonly Dictionary<string, Color> m_Colors = new Dictionary<string, Color>();
-		readonly Dictionary<string, Vector2> m_Offsets = new Dictionary<string, Vector2>();
-
 		public Material()
 		{
 		}
@@ -117,37 +114,18 @@ namespace UnityEngine
 		public Material(Material source)
 		{
 			name = source.name;
-			foreach (KeyValuePair<string, Color> p in source.m_Colors)
-				m_Colors[p.Key] = p.Value;
-			foreach (KeyValuePair<string, Vector2> p in source.m_Offsets)
-				m_Offsets[p.Key] = p.Value;
 		}
 
-		/// <summary>Nothing reads a texture back, so none is kept.</summary>
 		public void SetTexture(string propertyName, Texture texture)
 		{
 		}
 
 		public void SetColor(string propertyName, Color color)
 		{
-			m_Colors[propertyName] = color;
-		}
-
-		public Color GetColor(string propertyName)
-		{
-			Color c;
-			return m_Colors.TryGetValue(propertyName, out c) ? c : Color.white;
 		}
 
 		public void SetTextureOffset(string propertyName, Vector2 offset)
 		{
-			m_Offsets[propertyName] = offset;
-		}
-
-		public Vector2 GetTextureOffset(string propertyName)
-		{
-			Vector2 v;
-			return m_Offsets.TryGetValue(propertyName, out v) ? v : Vector2.zero;
 		}
 	}
 

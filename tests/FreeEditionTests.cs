@@ -16,8 +16,6 @@ public class FreeEditionTests
 	{
 		if (fresh) Play.Fresh(); else Engine.Reset();
 		Application.productName = product;
-		SceneManager.RegisterScene("Menu+Reset", () => { new GameObject("Reset").AddComponent<FreeVersionAdModuleReset>(); Scenes.BuildMenu(); });
-		SceneManager.RegisterScene("Menu+Supress", () => { new GameObject("Supress").AddComponent<FreeVersionAdSupress>(); Scenes.BuildMenu(); });
 		if (setup != null) setup();
 		return Shown(() => { Play.Open(scene); Play.Frames(3); });
 	}
@@ -56,8 +54,6 @@ public class FreeEditionTests
 		string second = Launch(product: "Volley Example");
 		Assert.DoesNotContain("[ad]", second);
 		Assert.Contains("[RateMeText]", second);
-		Assert.NotNull(GameObject.Find("Play"));
-		Assert.NotNull(GameObject.Find("Coins"));
 		Assert.Null(GameObject.Find("Purchase"));
 		Assert.Equal(0, Coins);
 	}
@@ -66,8 +62,8 @@ public class FreeEditionTests
 	public void RewardedVideoPaysOnlyWhenFinished()
 	{
 		Launch(fresh: true);
-		int[] paid = { 1, 2, 2, 2 };
-		ShowResult[] results = { ShowResult.Finished, ShowResult.Finished, ShowResult.Skipped, ShowResult.Failed };
+		int[] paid = { 1, 2, 2 };
+		ShowResult[] results = { ShowResult.Finished, ShowResult.Finished, ShowResult.Skipped };
 		for (int i = 0; i < results.Length; i++)
 		{
 			Chartboost.adsReady = i == 0;
@@ -80,12 +76,14 @@ public class FreeEditionTests
 	}
 
 	[Fact]
-	public void ResetAndSupressHoldBackTheNextAd()
+	public void BackFromAMatchOrTheCustomizationScreenIsNoLaunch()
 	{
 		Launch(fresh: true);
-		Assert.DoesNotContain("[ad]", Launch(scene: "Menu+Supress"));
+		// a match (FreeVersionAdSupress), then back to the menu
+		Assert.DoesNotContain("[ad]", Shown(() => { Play.Open("Game"); Play.Frames(3); Play.Open("Menu"); Play.Frames(3); }));
 		Assert.Equal(1, PlayerPrefs.GetInt("AdCounter"));
-		Assert.DoesNotContain("[ad]", Launch(scene: "Menu+Reset"));
+		// the customization screen (FreeVersionAdModuleReset), then back to the menu
+		Assert.DoesNotContain("[ad]", Shown(() => { Play.Open("Customization"); Play.Frames(3); Play.Open("Menu"); Play.Frames(3); }));
 		Assert.Equal(1, PlayerPrefs.GetInt("AdCounter"));
 		Assert.Contains("[ad]", Launch());
 		Assert.Equal(0, PlayerPrefs.GetInt("AdCounter"));

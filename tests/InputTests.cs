@@ -94,16 +94,4 @@ public class InputTests
 		Assert.NotNull(GameObject.Find("InputManager").GetComponentInChildren<MouseGameInput>());
 		Assert.True(input == null);
 	}
-
-	[Fact]
-	public void PointerYIsFlipped()
-	{
-		Play.Fresh();
-		Play.Open("Menu");
-		Input.SetMousePosition(new Vector3(320f, 180f, 0f));
-		Play.Frames(2);
-		Assert.Equal(new Vector2(0.25f, 0.75f), InputManager.GetPointerPos());
-		Assert.Equal(new Vector2(320f, 540f), InputManager.GetVirtualPointerScreenPos());
-		Assert.Equal(new Vector2(320f, 540f), MenuCursor.GetPos());
-	}
 }

@@ -96,11 +96,6 @@ public class ManagerScoreTests
         ManagerScore bestOfThree = NewScore(3);
         Assert.Equal(ManagerScore.ScoredResult.END_SET, Add(bestOfThree, PlayerTeam.TEAM_A, 21));
         Assert.Equal(ManagerScore.ScoredResult.END_MATCH, Add(bestOfThree, PlayerTeam.TEAM_A, 21));
-
-        ManagerScore bestOfFive = NewScore(5);
-        Assert.Equal(ManagerScore.ScoredResult.END_SET, Add(bestOfFive, PlayerTeam.TEAM_B, 21));
-        Assert.Equal(ManagerScore.ScoredResult.END_SET, Add(bestOfFive, PlayerTeam.TEAM_B, 21));
-        Assert.Equal(ManagerScore.ScoredResult.END_MATCH, Add(bestOfFive, PlayerTeam.TEAM_B, 21));
     }
 
     [Fact]

@@ -66,11 +66,14 @@ public class MatchPathTests
 		Assert.True(g.cameraReplayLast.activeSelf);
 		Assert.Null(GameObject.Find("BallTrail(Clone)"));
 		Play.Frames(1);
-		Assert.Same(g.ball.transform, GameObject.Find("BallTrail(Clone)").transform.parent);
+		GameObject trail = GameObject.Find("BallTrail(Clone)");
+		Assert.Same(g.ball.transform, trail.transform.parent);
 		Assert.True(Play.Until(() => g.stateCurrent == GS.STATE_SERVE_READY_CAMERA, 3000));
 		Assert.Equal(0, EZReplayManager.getCurrentMode());
 		Assert.False(g.cameraReplayLast.activeSelf);
 		Assert.Same(g.cameraMain.GetComponent<Camera>(), Camera.main);
+		// the trail removes itself once its life is over
+		Assert.True(Play.Until(() => trail == null, 130));
 	}
 
 	[Fact]
@@ -90,15 +93,14 @@ public class MatchPathTests
 		Play.Fresh();
 		ManagerTournament t = ManagerTournament.singleton;
 		t.StartTournament(2, new TeamAssetData().nation.Length);
-		Scenes.PickTournamentMatch();
+		t.PickPlayerMatch();
 		Open(Mode.MODE_AI, 1);
-		int opponent = ManagerVolleyGame.instance().chooseTeamB;
+		Assert.Equal(t.m_Plays[0].m_SquadIdB, ManagerGame.instance.squadIdTeamB);
 		EndMatch();
 		Assert.Equal(PlayerTeam.TEAM_A, t.m_Plays[0].m_Winner);
 		Assert.Equal(2, t.m_Plays.Find(p => p.m_PlayerTeam && p.m_Stage == 2).m_SquadIdA);
 		Assert.Equal((int)Menu.MenuPageId.TOURNAMENT_PAGE, PlayerPrefs.GetInt("CurrentPage"));
 		Assert.Equal(2, PlayerPrefs.GetInt("TournamentPlayerTeam"));
-		Assert.StartsWith("2," + opponent + ",4,0,1;", PlayerPrefs.GetString("TournamentPlays"));
 		Assert.False(PlayerPrefs.HasKey("GiveReward"));
 
 		for (int stage = 2; stage >= 1; stage /= 2)
@@ -117,7 +119,7 @@ public class MatchPathTests
 	{
 		Play.Fresh();
 		ManagerTournament.singleton.StartTournament(0, new TeamAssetData().nation.Length);
-		Scenes.PickTournamentMatch();
+		ManagerTournament.singleton.PickPlayerMatch();
 		Open(Mode.MODE_AI, 1);
 		EndMatch(false);
 		Assert.Equal((int)Menu.MenuPageId.TOURNAMENT_LOSE, PlayerPrefs.GetInt("CurrentPage"));
@@ -126,22 +128,22 @@ public class MatchPathTests
 	}
 
 	[Fact]
-	public void OnlineMatchReachesItsFirstServeOnlyThroughAllowServeMode()
+	public void OnlineMatchIsServedByThePlayerOnTheSessionsBall()
 	{
 		Play.Fresh();
 		ManagerGame g = Open(Mode.MODE_NETWORK, 1);
 		Assert.IsType<NetworkBall>(g.ball);
+		Assert.Equal(ManagerGame.GameplayDifficulty.HARD, g.levelDifficulty);
+		// the session's part, as the example plays it: the gameplay objects exist now
 		ManagerVolleyGame.instance().NotifyGameplayCreated();
-		Assert.True(Play.Until(() => g.stateCurrent == GS.STATE_INTRO, 10));
-		// the game then skips AllowServeMode: the session has not allowed the serve
-		ManagerVolleyGame.instance().playMode = Mode.MODE_SINGLE;
-		Assert.True(Play.Until(() => g.stateCurrent == GS.STATE_SERVE_GO, 1500));
+		CameraTracker tracker = Camera.main.GetComponent<CameraTracker>();
+		Assert.True(tracker.servePositionLock);
+		Assert.Equal(tracker.transform.localPosition, tracker.targetPosition);
+		Assert.True(Play.Until(() => g.managerGesture.m_Serve.actionState1.valid, 1500));
 		Play.Tap(KeyCode.Space, 32);
-		Play.Frames(120);
-		Assert.Equal(GS.STATE_SERVE_GO, g.stateCurrent);
-		Assert.False(g.ball.IsInGame());
-		((NetworkBall)g.ball).AllowServeMode();
 		Assert.True(Play.Until(() => g.ballTouchesTotal == 1, 300));
 		Assert.True(g.ball.IsInGame());
+		Assert.Same(g.managerAI.teams[g.LocalTeam], g.ball.GetLastHitter().team);
+		Assert.Equal(Mode.MODE_NETWORK, ManagerVolleyGame.instance().playMode);
 	}
 }

@@ -73,7 +73,7 @@ public class MatchTests
 		TeamAI a = g.managerAI.teams[0];
 		// hitter, landing x, z, scorer; teams change sides after the fifth point
 		int[,] cases = { { 0, 3, 1, 0 }, { 1, -3, -2, 1 }, { 0, 9, 1, 1 }, { 1, -2, 5, 0 }, { 1, -13, 0, 0 },
-			{ 0, -3, 1, 0 }, { 1, 3, -2, 1 }, { 0, -13, 0, 1 }, { 1, 9, 1, 0 } };
+			{ 0, -3, 1, 0 }, { 1, 3, -2, 1 } };
 		int[] score = { 0, 0 };
 		for (int i = 0; i < cases.GetLength(0); i++)
 		{

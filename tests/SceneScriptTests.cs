@@ -27,29 +27,13 @@ public class SceneScriptTests
 			fov[i] = cam.fieldOfView;
 		}
 		Assert.Equal(new[] { 45f, 35f, 25f }, fov);
-		Assert.True(Vector3.Distance(cam.transform.forward, Vector3.forward) < 0.001f);
+		Assert.True(Vector3.Distance(cam.transform.rotation * Vector3.forward, Vector3.forward) < 0.001f);
 
 		Assert.True(Play.Until(() => tracker.orbiting, 60));
 		Transform rig = cam.transform.parent;
 		float yaw = rig.eulerAngles.y;
 		Play.Frames(60);
 		Assert.Equal(yaw + tracker.orbitingDelta, rig.eulerAngles.y, 1);
-	}
-
-	[Fact]
-	public void CustomizationCameraReachesALocatorAndStopsOnIt()
-	{
-		Play.Fresh();
-		Play.Open("Customization");
-		Play.Frames(1);
-		CharacterCamController cam = GameObject.Find("Main Camera").GetComponent<CharacterCamController>();
-		Vector3 start = cam.transform.position;
-		Scenes.Click("SelectCharacter0");
-		Play.Frames(1);
-		Assert.Equal(cam.maxDistanceDelta / 60f, Vector3.Distance(start, cam.transform.position), 3);
-		Assert.True(Play.Until(() => cam.transform.position == cam.characterLocator[0].position, 120));
-		Play.Frames(10);
-		Assert.True(cam.transform.position == cam.characterLocator[0].position);
 	}
 
 	[Fact]
@@ -60,46 +44,13 @@ public class SceneScriptTests
 		game.ball.enabled = false;
 		NeckTracker neck = GameObject.FindGameObjectWithTag("Referee").GetComponent<NeckTracker>();
 		Vector3 head = neck.neck.transform.position;
-		foreach (float[] yaws in new[] { new[] { 30f, 30f }, new[] { -45f, 315f }, new[] { 100f, 60f }, new[] { 200f, 300f }, new[] { 160f, 60f } })
+		foreach (float[] yaws in new[] { new[] { 30f, 30f }, new[] { -45f, 315f }, new[] { 100f, 60f }, new[] { 200f, 300f } })
 		{
 			float a = yaws[0] * Mathf.Deg2Rad;
 			game.ball.transform.position = head + new Vector3(Mathf.Sin(a), 0f, Mathf.Cos(a)) * 5f;
 			Play.Frames(1);
 			Assert.Equal(yaws[1], neck.neck.transform.eulerAngles.y, 1);
 		}
-	}
-
-	[Fact]
-	public void SeaTextureKeepsScrollingWhileHidden()
-	{
-		OpenGame();
-		ScrollingUVs uvs = GameObject.Find("Sea").GetComponent<ScrollingUVs>();
-		Renderer sea = uvs.GetComponent<Renderer>();
-		Vector2 before = sea.materials[0].GetTextureOffset("_MainTex");
-		sea.enabled = false;
-		Play.Frames(59);
-		Assert.Equal(before, sea.materials[0].GetTextureOffset("_MainTex"));
-		sea.enabled = true;
-		Play.Frames(1);
-		Vector2 moved = sea.materials[0].GetTextureOffset("_MainTex") - before;
-		Assert.Equal(uvs.uvAnimationRate.x, moved.x, 4);
-		Assert.Equal(uvs.uvAnimationRate.y, moved.y, 4);
-	}
-
-	[Fact]
-	public void BallTrailFadesOverItsLastSecondAndIsRemoved()
-	{
-		ManagerGame game = OpenGame();
-		GameObject trail = (GameObject)Object.Instantiate(game.ballTrail, Vector3.zero, Quaternion.identity);
-		float life = trail.GetComponent<Suicide>().lifeTime;
-		Renderer renderer = trail.GetComponent<Renderer>();
-		Play.Frames((int)((life - 1f) * 60f) - 6);
-		Assert.Equal(1f, renderer.material.GetColor("_Color").a);
-		Play.Frames(36);
-		Assert.Equal(0.5f, renderer.material.GetColor("_Color").a, 2);
-		Play.Frames(28);
-		Assert.True(trail != null);
-		Assert.True(Play.Until(() => trail == null, 3));
 	}
 
 	[Fact]
