@@ -816,8 +816,9 @@ public class ManagerGesture : MonoBehaviour
                 {
                     Debug.LogWarning("Spike");
                     // A keyboard/controller press goes through AttackButtonClick too. In two-tap
-                    // mode it only registers the first click, because it always passes buttons[0].
+                    // mode it taps both buttons.
                     AttackButtonClick(buttons[0].gameObject, false);
+                    AttackButtonClick(buttons[buttons.Length - 1].gameObject, false);
                     StartCoroutine(buttonFlicker(buttons[0].gameObject));
                 }
             }
@@ -827,6 +828,7 @@ public class ManagerGesture : MonoBehaviour
                 {
                     Debug.LogWarning("SuperSpike");
                     AttackButtonClick(buttons[0].gameObject, isSuper);
+                    AttackButtonClick(buttons[buttons.Length - 1].gameObject, isSuper);
                     StartCoroutine(buttonFlicker(buttons[0].gameObject));
                 }
             }
@@ -1013,8 +1015,8 @@ public class ManagerGesture : MonoBehaviour
             attackButtonsFailTimer += Time.deltaTime * currInverse;
             if (attackButtonsFailTimer >= 0.2f)
             {
-                // Make attack button fail
-                m_Attack.actionState1.matched = true;
+                // Make the tapped attack button fail
+                (firstClick.transform.parent.gameObject == panelSuperAttack ? m_AttackSuper : m_Attack).actionState1.matched = true;
             }
         }
     }

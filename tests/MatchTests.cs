@@ -114,6 +114,22 @@ public class MatchTests
 	}
 
 	[Fact]
+	public void EachServeWaitsForItsOwnPress()
+	{
+		ManagerGame g = Open(Mode.MODE_SINGLE, 1, 15, ManagerGame.GameplayDifficulty.HARD);
+		ManagerGesture mg = g.managerGesture;
+		g.managerAI.teams[1].successChance = new[] { 0f, 0f, 0f };
+		Assert.True(Play.Until(() => mg.m_Serve.actionState1.valid, 1500));
+		Play.Tap(KeyCode.Space, 32);
+		// B misses, A serves again: its timer and serve bar stand still until Space is pressed
+		Assert.True(Play.Until(() => !mg.m_Serve.actionState1.valid, 1500));
+		Assert.True(Play.Until(() => mg.m_Serve.actionState1.valid, 3000));
+		Play.Frames(60);
+		Assert.Equal(1, g.managerScore.currentMatch.scoreTeamA);
+		Assert.Equal(new[] { 0f, 0f }, new[] { mg.m_Serve.actionState1.timer, mg.serveSlider.value });
+	}
+
+	[Fact]
 	public void BlockPromptShowsWithTheSpikeAndIsJudgedInItsWindow()
 	{
 		ManagerGame g = Open(Mode.MODE_SINGLE, 1, 15, ManagerGame.GameplayDifficulty.HARD);
