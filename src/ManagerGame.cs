@@ -218,7 +218,7 @@ public class ManagerGame : NetworkBehaviour {
 
         float      best       = float.MaxValue;
         Transform  target     = null;
-        bool       activations= false;
+        bool       cameraChanged= false;
 
         // The previous camera is turned off and untagged first so that only one camera holds the
         // MainCamera tag.
@@ -248,13 +248,13 @@ public class ManagerGame : NetworkBehaviour {
         {
             cameraReplayLast     = target.gameObject;
             cameraReplayLast.tag = "MainCamera";
-            activations          = true;
+            cameraChanged        = true;
         }
 
         cameraReplayLast.SetActive(true);
         cameraReplayLast.GetComponent<CameraTracker>().trackingObject = ballReplay;
 
-        if (activations)
+        if (cameraChanged)
         {
             cameraReplayLast.GetComponent<CameraTracker>().ForceLook();
         }
@@ -398,7 +398,7 @@ public class ManagerGame : NetworkBehaviour {
         // Divides by the frames that were actually added in. If there were fpsFramesSkip or fewer,
         // the divisor is zero or negative. Example: 70 frames with 10 skipped and 60 accumulated
         // fps each gives 3600 / 60 = 60, an interval of 1/60 s.
-        float fps = fpsAccum / (float)(fpsFrames - fpsFramesSkip);
+        float fps = fpsAccum / (fpsFrames - fpsFramesSkip);
         EZReplayManager.setRecordingInterval(1f / fps);
         managerEvents.replayFrameTime = Time.timeScale / fps;
         fpsFrames = 0;
@@ -737,19 +737,19 @@ public class ManagerGame : NetworkBehaviour {
 
         for (int i = 0; i < 2; i++)
         {
-            // temp selects which saved character this slot takes: slot i, or 1 - i when the team
+            // dataIndex selects which saved character this slot takes: slot i, or 1 - i when the team
             // is reversed.
-            int temp = i;
+            int dataIndex = i;
 
             if(isTeamReversed[0] == true)
             {
-                temp = 1 - temp;
+                dataIndex = 1 - dataIndex;
             }
          
             LoadCharacterFromData(i, squadIdTeamA, 
-                                teamCustomizationData.teamData[temp].characterIndex, teamCustomizationData.teamData[temp].skinIndex, teamCustomizationData.teamData[temp].hairIndex,
-                                teamCustomizationData.teamData[temp].hairColorIndex, teamCustomizationData.teamData[temp].facialHairIndex, teamCustomizationData.teamData[temp].facialHairColorIndex, teamCustomizationData.teamData[temp].eyeColorIndex,
-                                teamCustomizationData.teamData[temp].hatIndex, teamCustomizationData.teamData[temp].glassesIndex, isPlayerMale[i]);
+                                teamCustomizationData.teamData[dataIndex].characterIndex, teamCustomizationData.teamData[dataIndex].skinIndex, teamCustomizationData.teamData[dataIndex].hairIndex,
+                                teamCustomizationData.teamData[dataIndex].hairColorIndex, teamCustomizationData.teamData[dataIndex].facialHairIndex, teamCustomizationData.teamData[dataIndex].facialHairColorIndex, teamCustomizationData.teamData[dataIndex].eyeColorIndex,
+                                teamCustomizationData.teamData[dataIndex].hatIndex, teamCustomizationData.teamData[dataIndex].glassesIndex, isPlayerMale[i]);
         }
         Debug.Log("SquadIdTeamB: " + squadIdTeamB);
         teamCustomizationData.LoadCharacterDataFromPrefs(squadIdTeamB, teamGenderType);
@@ -785,17 +785,17 @@ public class ManagerGame : NetworkBehaviour {
 
         for (int i = 0; i < 2; i++)
         {
-            int temp = i;
+            int dataIndex = i;
 
             if (isTeamReversed[1] == true)
             {
-                temp = 1 - temp;
+                dataIndex = 1 - dataIndex;
             }
 
             LoadCharacterFromData(i + 2, squadIdTeamB,
-                                teamCustomizationData.teamData[temp].characterIndex, teamCustomizationData.teamData[temp].skinIndex, teamCustomizationData.teamData[temp].hairIndex,
-                                teamCustomizationData.teamData[temp].hairColorIndex, teamCustomizationData.teamData[temp].facialHairIndex, teamCustomizationData.teamData[temp].facialHairColorIndex, teamCustomizationData.teamData[temp].eyeColorIndex,
-                                teamCustomizationData.teamData[temp].hatIndex, teamCustomizationData.teamData[temp].glassesIndex, isPlayerMale[i]);
+                                teamCustomizationData.teamData[dataIndex].characterIndex, teamCustomizationData.teamData[dataIndex].skinIndex, teamCustomizationData.teamData[dataIndex].hairIndex,
+                                teamCustomizationData.teamData[dataIndex].hairColorIndex, teamCustomizationData.teamData[dataIndex].facialHairIndex, teamCustomizationData.teamData[dataIndex].facialHairColorIndex, teamCustomizationData.teamData[dataIndex].eyeColorIndex,
+                                teamCustomizationData.teamData[dataIndex].hatIndex, teamCustomizationData.teamData[dataIndex].glassesIndex, isPlayerMale[i]);
         }
     }
 
@@ -941,18 +941,18 @@ public class ManagerGame : NetworkBehaviour {
     }
 
     /// <summary>
-    /// The name order is reversed from what the names suggest: a is moved onto b's transform, so
-    /// each beach player gets its intro marker's pose.
+    /// The destination object takes the source object's position and rotation, so each beach
+    /// player gets its intro marker's pose.
     /// </summary>
-    protected void CopyTransform(string a, string b)
+    protected void CopyTransform(string destination, string source)
     {
-        GameObject src = GameObject.Find(a);
-        GameObject dst = GameObject.Find(b);
+        GameObject dst = GameObject.Find(destination);
+        GameObject src = GameObject.Find(source);
 
-        if(src != null && dst != null)
+        if(dst != null && src != null)
         {
-            src.transform.position = dst.transform.position;
-            src.transform.rotation = dst.transform.rotation;
+            dst.transform.position = src.transform.position;
+            dst.transform.rotation = src.transform.rotation;
         }
     }
 
@@ -970,10 +970,10 @@ public class ManagerGame : NetworkBehaviour {
         pallaServizio      = gameObject.transform.parent.FindChild("palla_Servizio").gameObject;
         pallaServizioSalto = gameObject.transform.parent.FindChild("palla_Servizio_salto").gameObject;
 		
-        GameObject rt = GameObject.FindGameObjectWithTag("Referee");
-        if (rt != null)
+        GameObject taggedObject = GameObject.FindGameObjectWithTag("Referee");
+        if (taggedObject != null)
         {
-            gameReferee = rt.GetComponent<Referee>();
+            gameReferee = taggedObject.GetComponent<Referee>();
         }
 		
 
@@ -991,10 +991,10 @@ public class ManagerGame : NetworkBehaviour {
             }
         }
         // intro cameras
-        rt = GameObject.FindGameObjectWithTag("IntroCamera");
-        if (rt != null)
+        taggedObject = GameObject.FindGameObjectWithTag("IntroCamera");
+        if (taggedObject != null)
         {
-            cameraIntro = rt.GetComponent<ManagerCameraIntro>();
+            cameraIntro = taggedObject.GetComponent<ManagerCameraIntro>();
         }
 
         // nPlayers counts the human inputs: VS makes both teams gesture-driven, COOP keeps one
@@ -1254,8 +1254,8 @@ public class ManagerGame : NetworkBehaviour {
 
                 // GetWinner is read after the score was updated in NotifyBallCollision, so it
                 // reflects the set or match just finished.
-                PlayerTeam This_team_set = managerScore.GetWinner();
-                DrawWinner(This_team_set);
+                PlayerTeam setWinner = managerScore.GetWinner();
+                DrawWinner(setWinner);
                 break;
 
             case GameState.STATE_POINT_MATCH:
@@ -1267,8 +1267,8 @@ public class ManagerGame : NetworkBehaviour {
 
                 Camera.main.GetComponent<CameraTracker>().tracking = false;
 
-                PlayerTeam This_team_game = managerScore.GetWinner();
-                DrawWinnerGame(This_team_game);
+                PlayerTeam matchWinner = managerScore.GetWinner();
+                DrawWinnerGame(matchWinner);
 
                 timer = 0.0;
 
@@ -1414,7 +1414,7 @@ public class ManagerGame : NetworkBehaviour {
             {
                 // The trail is spawned once, on the 40th playback frame, because replayFrameCount
                 // counts up from 0 on each playback and is reset to 0 only while not in playback.
-                GameObject trail = (GameObject)Instantiate(ballTrail, ballReplay.transform.position, Quaternion.identity);
+                GameObject trail = Instantiate(ballTrail, ballReplay.transform.position, Quaternion.identity);
                 trail.transform.parent = ballReplay.transform;
                 trail.transform.localPosition = Vector3.zero;
             }
@@ -1459,7 +1459,7 @@ public class ManagerGame : NetworkBehaviour {
     // Update is called once per frame
     protected void Update()
     {
-        bool bToExit = true;
+        bool bContinue = true;
 
         // The speed is read from the table and not from Time.timeScale, because timeScale is
         // forced to 1.0 during intro, point and end states.
@@ -1474,10 +1474,10 @@ public class ManagerGame : NetworkBehaviour {
         
         if(autoPreUpdate)
         {
-            bToExit = PreUpdate();
+            bContinue = PreUpdate();
         }
         
-        if(bToExit == false)
+        if(bContinue == false)
         {
             return;
         }
@@ -1511,7 +1511,7 @@ public class ManagerGame : NetworkBehaviour {
                             ChangeState(GameState.STATE_SERVE_READY);
                         }
                     }
-                    else if (timer >= 6.0)
+                    else if (timer >= INTRO_TIME)
                     {
                         ChangeState(GameState.STATE_SERVE_READY);
                     }
@@ -1578,9 +1578,8 @@ public class ManagerGame : NetworkBehaviour {
                     managerGUI.FadeOut();
                 }
 
-                // This is 4.5 s, matching POINT_WAIT_TIME; the fade starts a second earlier so it
-                // can finish.
-                if (timer >= 4.5)
+                // The fade starts a second before POINT_WAIT_TIME so it can finish.
+                if (timer >= POINT_WAIT_TIME)
 				{
                     if (doReplay && !skipReplay) // replay della partita
                     {
@@ -1608,7 +1607,7 @@ public class ManagerGame : NetworkBehaviour {
                 // is reloaded.
                 isGameComplete = true;
                 
-                if (timer >= 6.0)
+                if (timer >= END_WAIT_TIME)
 				{
 
 					if (ManagerVolleyGame.instance().levelMode == ManagerGame.GameplayMode.GAMEPLAY_QUICK_MATCH)
@@ -1712,7 +1711,7 @@ public class ManagerGame : NetworkBehaviour {
                     managerGUI.FadeOut();
                 }
 
-                if (timer >= 3.0)
+                if (timer >= CHANGE_COURT_WAIT_TIME)
                 {
                     PlayerShowAll(true);
                     SetServeTeam(lastPointTeam);
@@ -1837,10 +1836,10 @@ public class ManagerGame : NetworkBehaviour {
 	{
 		if (ballShadow) // OMBRA
 		{
-            GameObject golem = GameObject.FindGameObjectWithTag("Ball");
-            if (golem != null)
+            GameObject ballObject = GameObject.FindGameObjectWithTag("Ball");
+            if (ballObject != null)
             {
-                ballShadow.transform.position = new Vector3(golem.transform.position.x, 0.025f, golem.transform.position.z);
+                ballShadow.transform.position = new Vector3(ballObject.transform.position.x, 0.025f, ballObject.transform.position.z);
             }
 		}
 	}
@@ -1873,9 +1872,9 @@ public class ManagerGame : NetworkBehaviour {
 
         string translatedText = ManagerLanguages.instance.L(ManagerLanguages.eLocalizedStrings.L_WIN_SET);
 
-        string lastView = string.Format(translatedText, nameTeamWinner);
+        string message = string.Format(translatedText, nameTeamWinner);
 
-		DrawMessage(lastView);
+		DrawMessage(message);
 	}
 
 	private void DrawWinnerGame(PlayerTeam _team)
@@ -1894,9 +1893,9 @@ public class ManagerGame : NetworkBehaviour {
 
         string translatedText = ManagerLanguages.instance.L(ManagerLanguages.eLocalizedStrings.L_WIN_GAME);
 
-        string lastView = string.Format(translatedText, nameTeamWinner);
+        string message = string.Format(translatedText, nameTeamWinner);
 
-		DrawMessage(lastView);
+		DrawMessage(message);
 	}
 
 	public bool OnGUI_Menu() {		
@@ -2076,7 +2075,7 @@ public class ManagerGame : NetworkBehaviour {
         skipReplay          = false;
         bool bNeedCourtChg  = false;
 
-        ManagerScore.ScoredResult eScearedResult = ManagerScore.ScoredResult.UNKNOWN;
+        ManagerScore.ScoredResult eScoredResult = ManagerScore.ScoredResult.UNKNOWN;
 
         if (_tag == "Net")
         {
@@ -2088,7 +2087,7 @@ public class ManagerGame : NetworkBehaviour {
             // On a net hit the point goes to the opponent of whoever touched the ball last.
             lastPointTeam = _lastHitter.team.other.teamId;
 
-            eScearedResult = managerScore.AddScore(lastPointTeam, "net", ref bNeedCourtChg);
+            eScoredResult = managerScore.AddScore(lastPointTeam, "net", ref bNeedCourtChg);
             Debug.Log("Score " + lastPointTeam.ToString() + ": Ball hit the net.");
 
             SaveEvent(ManagerGameEvents.Events.NET);
@@ -2124,7 +2123,7 @@ public class ManagerGame : NetworkBehaviour {
                     lastPointTeam = PlayerTeam.TEAM_A;
                 }
 
-                eScearedResult = managerScore.AddScore(lastPointTeam, "point", ref bNeedCourtChg);
+                eScoredResult = managerScore.AddScore(lastPointTeam, "point", ref bNeedCourtChg);
                 Debug.Log("Score " + lastPointTeam.ToString() + ": Ball hit the floor.");
 
                 SaveEvent(lastPointTeam == PlayerTeam.TEAM_A ? ManagerGameEvents.Events.POINT_TEAM_A : ManagerGameEvents.Events.POINT_TEAM_B);
@@ -2146,7 +2145,7 @@ public class ManagerGame : NetworkBehaviour {
                 // and not against the _lastHitter parameter.
                 lastPointTeam = ball.GetLastHitter().team.other.teamId;
 
-                eScearedResult = managerScore.AddScore(lastPointTeam, "outside", ref bNeedCourtChg);
+                eScoredResult = managerScore.AddScore(lastPointTeam, "outside", ref bNeedCourtChg);
                 Debug.Log("Score " + lastPointTeam.ToString() + ": Ball hit the floor.");
                 if (gameReferee != null)
                 {
@@ -2169,22 +2168,22 @@ public class ManagerGame : NetworkBehaviour {
             } // palla cade in campo durante un servizio
 
             lastPointTeam = _lastHitter.team.other.teamId;
-            eScearedResult = managerScore.AddScore(lastPointTeam, "outside", ref bNeedCourtChg);
+            eScoredResult = managerScore.AddScore(lastPointTeam, "outside", ref bNeedCourtChg);
             Debug.Log("Score " + lastPointTeam.ToString() + ": Ball hit out of bounds.");
         }
 
         // transizioni
-        if (eScearedResult == ManagerScore.ScoredResult.CONTINUE)	// si continua
+        if (eScoredResult == ManagerScore.ScoredResult.CONTINUE)	// si continua
         {
             ChangeState(GameState.STATE_POINT);
             StartCoroutine(WaitAfterPoint(POINT_WAIT_TIME));
         }
-        if (eScearedResult == ManagerScore.ScoredResult.END_SET)	// fine del set
+        if (eScoredResult == ManagerScore.ScoredResult.END_SET)	// fine del set
         {
             ChangeState(GameState.STATE_POINT_SET);
             StartCoroutine(WaitAfterPoint(POINT_WAIT_TIME));
         }
-        if (eScearedResult == ManagerScore.ScoredResult.END_MATCH)	// fine del match
+        if (eScoredResult == ManagerScore.ScoredResult.END_MATCH)	// fine del match
         {
             ChangeState(GameState.STATE_POINT_MATCH);
         }
@@ -2196,7 +2195,7 @@ public class ManagerGame : NetworkBehaviour {
 
         if (verbose)
         {
-            Debug.Log("NotifyBallCollision " + _lastHitter + " " + _tag + " " + "" + ball.GetHitTime());
+            Debug.Log("NotifyBallCollision " + _lastHitter + " " + _tag + " " + ball.GetHitTime());
         }
 
         // Gesture input is turned off as soon as a point is decided, so no further hits are taken
@@ -2219,8 +2218,7 @@ public class ManagerGame : NetworkBehaviour {
     /// </summary>
     public override bool OnSerialize(NetworkWriter writer, bool forceAll)
     {
-        bool dirty = false;
-        return dirty;
+        return false;
     }
 
     public override void OnDeserialize(NetworkReader reader, bool initialState)
