@@ -169,12 +169,12 @@ public class ManagerGesture : MonoBehaviour
                     // If the gesture was matched correctly, do these things
                     else if (MatchedInput(playerIndex, gestureType))
                     {
-                        // p is the elapsed fraction of the window as a percentage. For example,
-                        // timer 0.6 of 2.0 gives p = 30, which is at or below limitQuadrant_2
-                        // (40), so it is perfect. At p = 80 it is good. Above 100 it cannot be
+                        // progress is the elapsed fraction of the window as a percentage. For
+                        // example, timer 0.6 of 2.0 gives progress = 30, which is at or below
+                        // limitQuadrant_2 (40), so it is perfect. At progress = 80 it is good. Above 100 it cannot be
                         // reached here, because the timeout branch fires first.
-                        float p = timer / _gesture.timeUntilFailAction;
-                        p = p * 100;
+                        float progress = timer / _gesture.timeUntilFailAction;
+                        progress = progress * 100;
 
                         if (_gesture.action == GestureAction.SERVE)
                         {
@@ -204,13 +204,13 @@ public class ManagerGesture : MonoBehaviour
                             matched = true;
                             success = false;
 
-                            if (p <= ManagerGesture.limitQuadrant_2)
+                            if (progress <= ManagerGesture.limitQuadrant_2)
                             {
                                 success = true;
                                 successBest = true;
                             }
 
-                            else if (p <= ManagerGesture.limitQuadrant_4)
+                            else if (progress <= ManagerGesture.limitQuadrant_4)
                             {
                                 success = true;
                                 successBest = false;
@@ -234,9 +234,6 @@ public class ManagerGesture : MonoBehaviour
                     // fill the power bar.
                     if (auto)
                     {
-                        if (success && successBest && !energyCheck)
-                        {
-                        }
                         hideMatched = true;
                     }
                     else
@@ -385,10 +382,10 @@ public class ManagerGesture : MonoBehaviour
     public GestureActions m_Serve;
     public GestureActions m_AttackSuper;
 
-    [SpaceAttribute(20)]
+    [Space(20)]
     public GestureMode m_Mode;
 
-    [HeaderAttribute("Asset References")]
+    [Header("Asset References")]
     public AudioSource m_sfxSourceTeamA;
     public AudioSource m_sfxSourceTeamB;
     public AudioClip m_sfxGestureOk;
@@ -415,16 +412,16 @@ public class ManagerGesture : MonoBehaviour
     // Referenec for the serve slider
     [HideInInspector] public Slider serveSlider;
 
-    [HeaderAttribute("Debug Variables")]
+    [Header("Debug Variables")]
     public float timeLeftToHitButton;  // Time left to hit the button, increased by shrinking
     public float timeToBlock;
-    [HeaderAttribute("Limits for Button quadrants (%)")]
+    [Header("Limits for Button quadrants (%)")]
     public int overallLimitForQuandrants = 100;
 
     int buttonActionsToSkip;
     int buttonActionsToPlay = 1;
 
-    [SpaceAttribute(20)]
+    [Space(20)]
     public float serveBarBaseSpeed = 2.0f;
     public float serveBarMaxSpeed = 5.0f;
 
@@ -574,15 +571,15 @@ public class ManagerGesture : MonoBehaviour
         // Shared across all buttons. While any flicker is running, the red warning tint is
         // suppressed for every button.
         runningCoRoutine = true;
-        int goTo = -1;
+        int alphaDirection = -1;
 
         while (button.activeInHierarchy)
         {
             // Alpha bounces between 0 and 1 at 10 per second, so one full fade takes about 0.1 s.
             // It runs until the button is deactivated.
-            if (button.GetComponent<Image>().color.a <= 0f) { goTo = 1; }
-            else if (button.GetComponent<Image>().color.a >= 1f) { goTo = -1; }
-            button.GetComponent<Image>().color = new Color(button.GetComponent<Image>().color.r, button.GetComponent<Image>().color.g, button.GetComponent<Image>().color.b, button.GetComponent<Image>().color.a + (goTo * Time.deltaTime * 10));
+            if (button.GetComponent<Image>().color.a <= 0f) { alphaDirection = 1; }
+            else if (button.GetComponent<Image>().color.a >= 1f) { alphaDirection = -1; }
+            button.GetComponent<Image>().color = new Color(button.GetComponent<Image>().color.r, button.GetComponent<Image>().color.g, button.GetComponent<Image>().color.b, button.GetComponent<Image>().color.a + (alphaDirection * Time.deltaTime * 10));
 
             yield return new WaitForEndOfFrame();
         }
@@ -637,24 +634,24 @@ public class ManagerGesture : MonoBehaviour
             }
 
 
-            Sprite quandrant;
+            Sprite quadrant;
 
             // Percentage of the window elapsed, used for the shrinking sprite and for the flicker
             // threshold.
             float progress = gesture.actionState1.timer / gesture.timeUntilFailAction;
             progress = progress * 100;
 
-            //Container for Sprite for quandrant
+            //Container for Sprite for quadrant
             if (gesture.actionState1.playerIndex == 0)
             {
-                quandrant = SetQuadrantSprite(progress);
+                quadrant = GetQuadrantSprite(progress);
             }
             else
             {
-                quandrant = SetQuadrantSprite(progress);
+                quadrant = GetQuadrantSprite(progress);
             }
 
-            button.transform.GetChild(0).GetComponent<Image>().sprite = quandrant;
+            button.transform.GetChild(0).GetComponent<Image>().sprite = quadrant;
 
             // Make the background of the button blink as a flicker
             if (progress >= flickerTrigger && runningCoRoutine == false)
@@ -713,21 +710,21 @@ public class ManagerGesture : MonoBehaviour
             }
 
 
-            Sprite quandrant;
+            Sprite quadrant;
 
             float progress = gesture.actionState1.timer / gesture.timeUntilFailAction;
             progress = progress * 100;
 
             if (gesture.actionState1.playerIndex == 0)
             {
-                quandrant = SetQuadrantSprite(progress);
+                quadrant = GetQuadrantSprite(progress);
             }
             else
             {
-                quandrant = SetQuadrantSprite(progress);
+                quadrant = GetQuadrantSprite(progress);
             }
 
-            button.transform.GetChild(0).GetComponent<Image>().sprite = quandrant;
+            button.transform.GetChild(0).GetComponent<Image>().sprite = quadrant;
 
             // Make the background of the button blink as a flicker
             if (progress >= flickerTrigger && runningCoRoutine == false)
@@ -833,25 +830,25 @@ public class ManagerGesture : MonoBehaviour
                 }
             }
 
-            Sprite quandrant;
+            Sprite quadrant;
 
             float progress = gesture.actionState1.timer / gesture.timeUntilFailAction;
             progress = progress * 100;
 
             if (gesture.actionState1.playerIndex == 0)
             {
-                quandrant = SetQuadrantSprite(progress);
+                quadrant = GetQuadrantSprite(progress);
             }
             else
             {
-                quandrant = SetQuadrantSprite(progress);
+                quadrant = GetQuadrantSprite(progress);
             }
 
             foreach (Button b in buttons)
             {
-                foreach (Transform go in b.transform)
+                foreach (Transform child in b.transform)
                 {
-                    go.GetComponent<Image>().sprite = quandrant;
+                    child.GetComponent<Image>().sprite = quadrant;
                 }
             }
 
@@ -1021,7 +1018,7 @@ public class ManagerGesture : MonoBehaviour
         }
     }
 
-    Sprite SetQuadrantSprite(float fT)
+    Sprite GetQuadrantSprite(float fT)
     {
         Sprite sprite;
 
@@ -1186,22 +1183,22 @@ public class ManagerGesture : MonoBehaviour
         List<int> possibleActions = new List<int>();
 
         if (m_Underarm.actionState1.valid)
-            possibleActions.Add(0);
+            possibleActions.Add((int)GestureAction.UNDERARM);
         if (m_Overhand.actionState1.valid)
-            possibleActions.Add(1);
+            possibleActions.Add((int)GestureAction.OVERHAND);
         if (m_Block.actionState1.valid)
-            possibleActions.Add(2);
+            possibleActions.Add((int)GestureAction.BLOCK);
         if (m_Attack.actionState1.valid)
-            possibleActions.Add(3);
+            possibleActions.Add((int)GestureAction.ATTACK);
         if (m_Serve.actionState1.valid)
         {
-            possibleActions.Add(4);
+            possibleActions.Add((int)GestureAction.SERVE);
             // Serve stays player-controlled even on a skipped turn, so its button must remain
             // visible.
             isAutoPlayAction = false;
         }
         if (m_AttackSuper.actionState1.valid)
-            possibleActions.Add(5);
+            possibleActions.Add((int)GestureAction.ATTACK_SUPER);
 
         // If no state is valid, Count is 0, Range(0,0) returns 0 and indexing the empty list
         // throws. Callers rely on needTime guaranteeing at least one valid state.
@@ -1211,12 +1208,12 @@ public class ManagerGesture : MonoBehaviour
 
     public void UpdateGestures()
     {
-        m_Underarm.UpdateGesture(autoPlayAction == 0 ? true : false);
-        m_Overhand.UpdateGesture(autoPlayAction == 1 ? true : false);
-        m_Block.UpdateGesture(autoPlayAction == 2 ? true : false);
-        m_Attack.UpdateGesture(autoPlayAction == 3 ? true : false);
+        m_Underarm.UpdateGesture(autoPlayAction == (int)GestureAction.UNDERARM);
+        m_Overhand.UpdateGesture(autoPlayAction == (int)GestureAction.OVERHAND);
+        m_Block.UpdateGesture(autoPlayAction == (int)GestureAction.BLOCK);
+        m_Attack.UpdateGesture(autoPlayAction == (int)GestureAction.ATTACK);
         m_Serve.UpdateGesture(false);
-        m_AttackSuper.UpdateGesture(autoPlayAction == 5 ? true : false);
+        m_AttackSuper.UpdateGesture(autoPlayAction == (int)GestureAction.ATTACK_SUPER);
 
         // Reset each frame so an auto-selected move is applied for exactly one UpdateGestures
         // call.
