@@ -20,11 +20,11 @@ public class FreeVersionAdModule : MonoBehaviour
 
 	private bool isFreeVersion;
 
-    public int counter = 0;
     /// <summary>
     /// A launch counter that is saved in PlayerPrefs under "AdCounter" and shared with the reset
     /// and suppress scripts.
     /// </summary>
+    public int counter = 0;
     public int showCount = 2;    //2 for free version
 
 	private int rewardWatch = 1;
