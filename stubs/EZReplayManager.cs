@@ -115,7 +115,7 @@ public static class EZReplayManager
 		EnsureDriver();
 	}
 
-	/// <summary>Starts recording; with clearPrevious the old recording is dropped and the chronometer restarts.</summary>
+	/// <summary>Starts recording and restarts the sample timer; with clearPrevious the old recording is dropped.</summary>
 	public static void record(bool clearPrevious)
 	{
 		EnsureDriver();

@@ -25,7 +25,7 @@ namespace UnityEngine
 		static readonly List<Object> s_DestroyQueue = new List<Object>();
 		static readonly List<KeyValuePair<Object, float>> s_TimedDestroys = new List<KeyValuePair<Object, float>>();
 		static List<MonoBehaviour> s_Pending = new List<MonoBehaviour>();
-		static readonly HashSet<Object> s_Dying = new HashSet<Object>(ReferenceComparer.Instance);
+		static readonly HashSet<Object> s_Dying = new HashSet<Object>(ReferenceEqualityComparer.Instance);
 		static readonly Dictionary<(Type, string, int), MethodInfo> s_Methods = new Dictionary<(Type, string, int), MethodInfo>();
 		internal static int s_BuildDepth;
 		internal static bool s_InFrame;
@@ -348,26 +348,26 @@ namespace UnityEngine
 				}
 				return;
 			}
-			object y = c.m_Routine.Current;
+			object yielded = c.m_Routine.Current;
 			int nextFrame = s_InFrame ? Time.s_FrameCount + 1 : Time.s_FrameCount;
 			c.m_WaitKind = 0;
 			c.m_Frame = nextFrame;
 			c.m_WaitOn = null;
-			if (y is WaitForSeconds w)
+			if (yielded is WaitForSeconds w)
 			{
 				c.m_WaitKind = 1;
 				c.m_Until = Time.s_Time + w.m_Seconds;
 			}
-			else if (y is WaitForEndOfFrame)
+			else if (yielded is WaitForEndOfFrame)
 			{
 				c.m_WaitKind = 2;
 				c.m_Frame = s_InFrame && s_InEndOfFrame ? Time.s_FrameCount + 1 : Time.s_FrameCount;
 			}
-			else if (y is Coroutine other)
+			else if (yielded is Coroutine other)
 			{
 				if (!other.m_Done) { c.m_WaitKind = 3; c.m_WaitOn = other; }
 			}
-			else if (y is IEnumerator nested)
+			else if (yielded is IEnumerator nested)
 			{
 				Coroutine child = StartCoroutine(c.m_Owner, nested);
 				if (!child.m_Done) { c.m_WaitKind = 3; c.m_WaitOn = child; }
@@ -443,13 +443,6 @@ namespace UnityEngine
 				LogException(ex);
 				return null;
 			}
-		}
-
-		sealed class ReferenceComparer : IEqualityComparer<Object>
-		{
-			internal static readonly ReferenceComparer Instance = new ReferenceComparer();
-			public bool Equals(Object a, Object b) { return ReferenceEquals(a, b); }
-			public int GetHashCode(Object o) { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(o); }
 		}
 
 		static void LogException(Exception ex)

@@ -17,8 +17,6 @@ namespace UnityEngine
 
 		public string tag = "Untagged";
 
-		public GameObject() : this("New Game Object") { }
-
 		public GameObject(string name) : this(name, false) { }
 
 		internal GameObject(string name, bool asset)
@@ -95,15 +93,6 @@ namespace UnityEngine
 			return default(T);
 		}
 
-		public Component GetComponent(Type type)
-		{
-			foreach (Component c in m_Components)
-			{
-				if (!c.m_Destroyed && type.IsInstanceOfType(c)) return c;
-			}
-			return null;
-		}
-
 		public T[] GetComponents<T>()
 		{
 			List<T> list = new List<T>();
@@ -163,7 +152,7 @@ namespace UnityEngine
 
 		// ---- finding ----
 
-		/// <summary>First active live object with the name; "a/b" finds child b of a root a.</summary>
+		/// <summary>First active live object with the name; "a/b" finds active child b of an object a, "/a/b" of a root a.</summary>
 		public static GameObject Find(string name)
 		{
 			if (name == null) return null;

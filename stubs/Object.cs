@@ -28,8 +28,8 @@ namespace UnityEngine
 
 		public static bool operator ==(Object a, Object b)
 		{
-			bool an = IsNull(a), bn = IsNull(b);
-			if (an || bn) return an && bn;
+			bool aIsNull = IsNull(a), bIsNull = IsNull(b);
+			if (aIsNull || bIsNull) return aIsNull && bIsNull;
 			return ReferenceEquals(a, b);
 		}
 
