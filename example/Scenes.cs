@@ -160,12 +160,12 @@ public static class Scenes
 		Vector3[] replayPositions = { new Vector3(-10f, 3f, -8f), new Vector3(10f, 3f, -8f), new Vector3(-10f, 3f, 8f), new Vector3(10f, 3f, 8f), new Vector3(0f, 6f, -10f) };
 		for (int i = 0; i < replayPositions.Length; i++)
 		{
-			GameObject rc = Child("ReplayCamera" + i, replay, replayPositions[i]);
-			rc.AddComponent<Camera>();
-			CameraTracker rt = rc.AddComponent<CameraTracker>();
-			rt.smoothness = 4f;
-			rt.fovMin = 20f;
-			rt.fovMax = 45f;
+			GameObject replayCamera = Child("ReplayCamera" + i, replay, replayPositions[i]);
+			replayCamera.AddComponent<Camera>();
+			CameraTracker replayTracker = replayCamera.AddComponent<CameraTracker>();
+			replayTracker.smoothness = 4f;
+			replayTracker.fovMin = 20f;
+			replayTracker.fovMax = 45f;
 		}
 
 		// ---- court: lights, referee, ball and shadow

@@ -25,7 +25,7 @@ public static class Play
 		Scenes.Register();
 	}
 
-	/// <summary>Fresh world, then the named scene as the player opens it.</summary>
+	/// <summary>Loads the named scene as the player opens it.</summary>
 	public static void Open(string scene)
 	{
 		SceneManager.LoadScene(scene);
