@@ -89,10 +89,6 @@ public class CameraTracker : MonoBehaviour
         dir.Normalize();
         rotationTarget.SetLookRotation(dir, Vector3.up);
 
-        Quaternion rotation = transform.rotation;
-
-        rotation = rotationTarget;
-
         // Under 10 units the view is widest (fovMax), past 20 narrowest (fovMin). At 15 units t is
         // 0.5, so the value is halfway between them.
         if (dist < 10)
@@ -104,7 +100,7 @@ public class CameraTracker : MonoBehaviour
 
         gameObject.GetComponent<Camera>().fieldOfView = targetFov;
 
-        transform.rotation = rotation;
+        transform.rotation = rotationTarget;
     }
 
     void _UpdateCamera()
